@@ -1,7 +1,6 @@
 using System;
 using Siemens.Engineering.HW.Features;
 using Siemens.Engineering.HW;
-using Siemens.Engineering.SW;
 using Siemens.Engineering;
 using Siemens.Engineering.Library;
 using Siemens.Engineering.Library.MasterCopies;
@@ -21,13 +20,7 @@ using Siemens.Engineering.MC.Drives.DFI;
 using Siemens.Engineering.Online;
 using Siemens.Engineering.Cax;
 using System.Windows.Forms;
-using Siemens.Engineering.Compare;
 using Siemens.Engineering.MC.Drives.Enums;
-using Siemens.Engineering.Hmi;
-using Siemens.Engineering.Hmi.Cycle;
-using Siemens.Engineering.Hmi.Communication;
-using Siemens.Engineering.Hmi.Tag;
-using Siemens.Engineering.Hmi.Screen;
 using System.Threading;
 using System.Runtime.Remoting.Activation;
 using Sharp7;
@@ -130,7 +123,7 @@ namespace InverterEdge
             bool[] ifflag = new bool[100];
             int[] xpara = new int[100];
             string pathExcel = rootPath + "\\S120_Device_List.xlsx";    // 参数表
-            DataTable myDataTable = ReadAnySheetofExcel(pathExcel, ("sheet" + Convert.ToString(1)));
+            DataTable myDataTable = OneButtonCommissioning.InverterEdge.ReadAnySheetofExcelFile(pathExcel, 0);
             bool ifconfigflag = true;
             SINAMICS_Drive G120_0 = new SINAMICS_Drive(200);
             DirectoryInfo parentPath = Directory.GetParent(Environment.CurrentDirectory);    //获取当前项目（软件安装）目录上层目录的DirectoryInfo类
@@ -206,7 +199,7 @@ namespace InverterEdge
                 /* 读取xlsx文件，上载到MyDataTable */
                 for (int devicecount = 1; devicecount < 2;devicecount++)
                 {
-                    myDataTable = ReadAnySheetofExcel(pathExcel, ("sheet" + Convert.ToString(devicecount)));
+                    myDataTable = OneButtonCommissioning.InverterEdge.ReadAnySheetofExcelFile(pathExcel, devicecount - 1);
 
                     // 确认需要读取的父设备填写了没有。myDataTable.Rows[0][1]是工作表中名称为“Device Name”的那一行。数组以0为起点
 
@@ -782,7 +775,7 @@ namespace InverterEdge
                                 for (int i = 0; i < G120_0.deviceNumber - 1; i++)
                                 {
                                     deviceDrive[i] = MyProject.Devices[i + devicenumber];
-                                    SetDriveDeviceNetworkAtrribute(deviceDrive[i], strIPAddress[i], subnet);
+                                    SetDriveDeviceNetworkAtrribute(deviceDrive[i], strIPAddress[i + 1], subnet);
                                 }
                                 // The offset moves on by the number of copies, so a later
                                 // template's copies are read from after these ones.
@@ -793,7 +786,7 @@ namespace InverterEdge
                                     di = MessageBox.Show("请确认是否要下载设备" + downloadDeviceName, "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                                     if (di == DialogResult.OK)
                                     {
-                                        DownloadDriveDevice(deviceDrive[i], strIPAddress[i], G120_0.subNet);
+                                        DownloadDriveDevice(deviceDrive[i], strIPAddress[i + 1], G120_0.subNet);
                                     }
                                     else
                                     {
