@@ -23,7 +23,7 @@ for f in G120_Device_List.xlsx G120XA_Device_List.xlsm V20_Device_List.xlsm S120
     [ -e "$run/app/$data/$f" ] && ln -sfn "$data/$f" "$run/app/C:\\Siemens Drive\\$f"
 done
 for f in Template.xlsx $simogear DeviceFile_G120.aml DeviceFile_G120_Log.log \
-         DeviceFile_S120_01.aml DeviceFile_S120_01.log DeviceFile_S120_01_1.aml DeviceFile_S120_01_1.log; do
+         DeviceFile_S120_01.aml DeviceFile_S120_01.log; do
     ln -sfn "$data/$f" "$run/app/C:\\Siemens Drive\\$f"
 done
 ln -sfn "$(basename "$run")/$simogear" "$(dirname "$run")/$(basename "$run")\\$simogear"

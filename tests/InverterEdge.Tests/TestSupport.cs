@@ -20,7 +20,8 @@ namespace InverterEdge.Tests
     /// </summary>
     public static class Ui
     {
-        public static readonly string Data = "C:/Siemens Drive/";
+        /// <summary>The data folder, once the first load has copied the templates into it.</summary>
+        public static string Data { get { _ = Main; return "C:/Siemens Drive/"; } }
         private static MainWindow main;
 
         /// <summary>The runner starts in the test assembly's folder; the program's is the one test.sh laid out.</summary>
@@ -64,6 +65,7 @@ namespace InverterEdge.Tests
         {
             var worker = (System.ComponentModel.BackgroundWorker)typeof(MainWindow)
                 .GetField("backgroundWorker_Openness", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
+            Thread.Sleep(1000);   // the flows back up an older project folder under a name to the second
             OnUi(() => Menu("功能", "一键调试", series).PerformClick());
             for (int i = 0; i < seconds * 10 && worker.IsBusy; i++) Thread.Sleep(100);
             Assert.False(worker.IsBusy, "the run did not end");
