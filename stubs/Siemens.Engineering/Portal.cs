@@ -50,7 +50,7 @@ namespace Siemens.Engineering
             if (folder.Exists)
                 throw new IOException("The project folder " + folder.FullName + " already exists.");
             folder.Create();
-            var project = new Project { Path = new FileInfo(Path.Combine(folder.FullName, name + ".ap17")) };
+            var project = new Project { Path = new FileInfo(Path.Combine(folder.FullName, name + ".ap17")), Portal = this };
             project.Save();
             List.Add(project);
             return project;
@@ -62,6 +62,7 @@ namespace Siemens.Engineering
             using (var stream = path.OpenRead())
                 project = (Project)new BinaryFormatter().Deserialize(stream);
             project.Path = path;
+            project.Portal = this;
             List.Add(project);
             return project;
         }
@@ -71,6 +72,7 @@ namespace Siemens.Engineering
     public class Project
     {
         [NonSerialized] internal FileInfo Path;
+        [NonSerialized] internal ProjectComposition Portal;
 
         public DeviceComposition Devices { get; } = new DeviceComposition();
         public ProjectLibrary ProjectLibrary { get; } = new ProjectLibrary();
@@ -81,7 +83,8 @@ namespace Siemens.Engineering
                 new BinaryFormatter().Serialize(stream, this);
         }
 
-        public void Close() { }
+        /// <summary>Closes the project without saving it.</summary>
+        public void Close() => Portal.List.Remove(this);
 
         public T GetService<T>() where T : class => typeof(T) == typeof(CaxProvider) ? new CaxProvider(this) as T : null;
     }
