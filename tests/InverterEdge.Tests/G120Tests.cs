@@ -12,14 +12,10 @@ namespace InverterEdge.Tests
         private const string Sheet = "G120_Device_List.xlsx";
         private static readonly string ProjectFile = Ui.Data + "01_G120_OneButton_Config_Commissioning/01_G120_OneButton_Config_Commissioning.ap17";
 
-        private static Project OpenSaved() => new TiaPortal(TiaPortalMode.WithoutUserInterface).Projects.Open(new FileInfo(ProjectFile));
+        private static Project OpenSaved() => Ui.OpenProject(ProjectFile);
 
         private static object Offline(Project project, string parameter) =>
             project.Devices[0].Items[0].Items[0].GetService<DriveObjectContainer>().DriveObjects[0].Parameters.Find(parameter).Value;
-
-        /// <summary>Declines download and copies, so only the configuration from the sheet runs.</summary>
-        private static DialogResult ConfigureOnly(string text) =>
-            text.StartsWith("请确认是否下载设备") || text.StartsWith("请确定是否需要拷贝设备") ? DialogResult.Cancel : DialogResult.OK;
 
         [Fact]
         public void NewProjectIsCommissionedCopiedExportedAndSaved()
@@ -50,7 +46,7 @@ namespace InverterEdge.Tests
             Ui.SetCells(Sheet, 0, (10, 2, "2KJ8001-0EA00-0AA0"), (11, 2, "460"), (12, 2, "60"), (0, 5, "Q79"));
             try
             {
-                using (var dialogs = new Dialogs(ConfigureOnly))
+                using (var dialogs = new Dialogs(Dialogs.ConfigureOnly))
                 {
                     Ui.Commission("G120");
                     Assert.True(dialogs.Saw("SINAMICS G120 自动组态与调试结束"), string.Join(" | ", dialogs.Texts));
@@ -70,13 +66,13 @@ namespace InverterEdge.Tests
         {
             Ui.Restore(Sheet);
             Ui.Restore("S120_Device_List.xlsx");
-            using (new Dialogs(ConfigureOnly))
+            using (new Dialogs(Dialogs.ConfigureOnly))
             {
                 Ui.Commission("G120");
                 Ui.Commission("S120");
             }
             File.Delete(Ui.Data + "DeviceFile_G120.aml");
-            using (var dialogs = new Dialogs(text => text.StartsWith("如创建一个新项目") ? DialogResult.Cancel : ConfigureOnly(text)))
+            using (var dialogs = new Dialogs(text => text.StartsWith("如创建一个新项目") ? DialogResult.Cancel : Dialogs.ConfigureOnly(text)))
             {
                 FileDialogs.Answer(ProjectFile);
                 Ui.Commission("G120");

@@ -15,14 +15,10 @@ namespace InverterEdge.Tests
         private const string Sheet = "S120_Device_List.xlsx";
         private static readonly string ProjectFile = Ui.Data + "01_S120_OneButton_Config_Commissioning/01_S120_OneButton_Config_Commissioning.ap17";
 
-        private static Project OpenSaved() => new TiaPortal(TiaPortalMode.WithoutUserInterface).Projects.Open(new FileInfo(ProjectFile));
+        private static Project OpenSaved() => Ui.OpenProject(ProjectFile);
 
         private static object Offline(DeviceItem item, string parameter) =>
             item.GetService<DriveObjectContainer>().DriveObjects[0].Parameters.Find(parameter).Value;
-
-        /// <summary>Declines download and copies, so only the configuration from the sheet runs.</summary>
-        private static DialogResult ConfigureOnly(string text) =>
-            text.StartsWith("请确认是否下载设备") || text.StartsWith("请确定是否需要拷贝设备") ? DialogResult.Cancel : DialogResult.OK;
 
         [Fact]
         public void NewProjectIsConfiguredIdentifiedCopiedExportedAndSaved()
@@ -55,7 +51,7 @@ namespace InverterEdge.Tests
             Ui.SetCells(Sheet, 0, (1, 3, ""));
             try
             {
-                using (var dialogs = new Dialogs(ConfigureOnly))
+                using (var dialogs = new Dialogs(Dialogs.ConfigureOnly))
                 {
                     Ui.Commission("S120");
                     Assert.True(dialogs.Saw("SINAMICS S120 自动组态与调试结束"), string.Join(" | ", dialogs.Texts));
@@ -75,10 +71,10 @@ namespace InverterEdge.Tests
         public void ExistingProjectOpensByCancelAndIsExportedAgain()
         {
             Ui.Restore(Sheet);
-            using (new Dialogs(ConfigureOnly))
+            using (new Dialogs(Dialogs.ConfigureOnly))
                 Ui.Commission("S120");
             File.Delete(Ui.Data + "DeviceFile_S120_01.aml");
-            using (var dialogs = new Dialogs(text => text.StartsWith("如创建一个新项目") ? DialogResult.Cancel : ConfigureOnly(text)))
+            using (var dialogs = new Dialogs(text => text.StartsWith("如创建一个新项目") ? DialogResult.Cancel : Dialogs.ConfigureOnly(text)))
             {
                 FileDialogs.Answer(ProjectFile);
                 Ui.Commission("S120");

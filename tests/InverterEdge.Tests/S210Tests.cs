@@ -11,8 +11,7 @@ namespace InverterEdge.Tests
 {
     public class S210Tests
     {
-        private static Project Open(string file) =>
-            new TiaPortal(TiaPortalMode.WithoutUserInterface).Projects.Open(new FileInfo(Ui.Data + file));
+        private static Project Open(string file) => Ui.OpenProject(Ui.Data + file);
 
         private static object Offline(Device device, string name) =>
             device.Items[0].Items[0].GetService<DriveObjectContainer>().DriveObjects[0].Parameters.Find(name).Value;

@@ -94,6 +94,10 @@ namespace InverterEdge.Tests
             using (var stream = File.Create(Data + file)) book.Write(stream);
         }
 
+        /// <summary>Opens a project a run saved, with the TIA Portal stand-in.</summary>
+        public static Siemens.Engineering.Project OpenProject(string file) =>
+            new Siemens.Engineering.TiaPortal(Siemens.Engineering.TiaPortalMode.WithoutUserInterface).Projects.Open(new FileInfo(file));
+
         /// <summary>Puts a template back into the data folder.</summary>
         public static void Restore(string file) => File.Copy("../" + file, Data + file, true);
     }
@@ -118,6 +122,10 @@ namespace InverterEdge.Tests
             watcher = new Thread(Watch) { IsBackground = true };
             watcher.Start();
         }
+
+        /// <summary>Declines download and copies, so only the configuration from the sheet runs.</summary>
+        public static DialogResult ConfigureOnly(string text) =>
+            text.StartsWith("请确认是否下载设备") || text.StartsWith("请确定是否需要拷贝设备") ? DialogResult.Cancel : DialogResult.OK;
 
         public bool Saw(string part) { lock (Texts) return Texts.Any(t => t.Contains(part)); }
 
