@@ -61,32 +61,32 @@ namespace OneButtonCommissioning
 
         /// <summary>
         /// Runs on the worker thread, so the commissioning methods show dialogs with
-        /// DefaultDesktopOnly or through Invoke.
+        /// DefaultDesktopOnly or through Invoke, and the status goes through Invoke too.
         /// </summary>
         private void backgroundWorker_Openness_DoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
             switch (this.SeriesSelection)
             {
                 case InverterSeries.G120:
-                    this.toolStripStatusLabel1.Text = "当前状态：G120变频器一键调试正在进行";
+                    this.Invoke(new MethodInvoker(delegate { this.toolStripStatusLabel1.Text = "当前状态：G120变频器一键调试正在进行"; }));
                     G120_OntButtonCommissioning();
                     break;
                 case InverterSeries.G120XA:
-                    this.toolStripStatusLabel1.Text = "当前状态：G120XA变频器一键调试正在进行";
+                    this.Invoke(new MethodInvoker(delegate { this.toolStripStatusLabel1.Text = "当前状态：G120XA变频器一键调试正在进行"; }));
                     G120XA_Onebuttontuning.Onebuttontuing g120xa_onebuttontuning = new G120XA_Onebuttontuning.Onebuttontuing();
                     g120xa_onebuttontuning.OneButtonTuning(comPort);
                     break;
                 case InverterSeries.V20:
-                    this.toolStripStatusLabel1.Text = "当前状态：V20变频器一键调试正在进行";
+                    this.Invoke(new MethodInvoker(delegate { this.toolStripStatusLabel1.Text = "当前状态：V20变频器一键调试正在进行"; }));
                     V20_Commission.V20_Onebuttontuning V20OBT = new V20_Commission.V20_Onebuttontuning();
                     V20OBT.Onebuttontuning(comPort);
                     break;
                 case InverterSeries.S120:
-                    this.toolStripStatusLabel1.Text = "当前状态：S120变频器一键调试正在进行";
+                    this.Invoke(new MethodInvoker(delegate { this.toolStripStatusLabel1.Text = "当前状态：S120变频器一键调试正在进行"; }));
                     S120_OnButtonCommissioning();
                     break;
                 case InverterSeries.S210:
-                    this.toolStripStatusLabel1.Text = "当前状态：S210变频器一键调试正在进行";
+                    this.Invoke(new MethodInvoker(delegate { this.toolStripStatusLabel1.Text = "当前状态：S210变频器一键调试正在进行"; }));
                     S210_OnButtonCommissioning();
                     break;
             }
@@ -94,6 +94,8 @@ namespace OneButtonCommissioning
 
         private void backgroundWorker_Openness_RunWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+                MessageBox.Show("一键调试因错误结束：" + e.Error.Message, "提示");
             this.toolStripStatusLabel1.Text = "当前状态：空闲";
         }
 

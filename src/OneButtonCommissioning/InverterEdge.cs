@@ -522,6 +522,7 @@ namespace OneButtonCommissioning
 
                 // Device 实例化
                 g120.deviceDrive = CreateNewDevice(modelcu, g120.PMMLFB, g120.deviceName, g120.CUType);
+                if (g120.deviceDrive == null) return;   // 控制单元无法创建，已提示原因
 
                 // 配置设备的IP和子网
                 subnet = CreateDriveDeviceNetworkAtrribute(g120.deviceDrive, g120.IPAddress, g120.subNet);
@@ -598,17 +599,17 @@ namespace OneButtonCommissioning
                         WriteInverterParameterInt(g120.IPAddress, 0, "10", 0, 3);
 
                         //修改转动惯量参数
-                        var e = WriteInverterParameterFloat(g120.IPAddress, 0, "341", 0, g120.motorInertia);
-                        // When the motor was entered by nameplate, motorInertia and motorQuality
-                        // were never assigned and hold 0, so 0 is written to p341 and p344. A
-                        // failed write only asks for a manual edit, and the run goes on.
+                        // Only a SIMOGEAR motor gives inertia and mass. By nameplate or from an
+                        // existing project they hold 0, and p341 and p344 keep the drive's values.
+                        // A failed write only asks for a manual edit, and the run goes on.
+                        var e = g120.motorInertia == 0 || WriteInverterParameterFloat(g120.IPAddress, 0, "341", 0, g120.motorInertia);
                         if (e == false)
                         {
                             MessageBox.Show("电机转动惯量参数修改失败，请将参数p341手动修改为" + g120.motorInertia.ToString() + "kgm²", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                         }
 
                         //修改电机质量参数
-                        var e1 = WriteInverterParameterFloat(g120.IPAddress, 0, "344", 0, g120.motorQuality);
+                        var e1 = g120.motorQuality == 0 || WriteInverterParameterFloat(g120.IPAddress, 0, "344", 0, g120.motorQuality);
                         if (e1 == false)
                         {
                             MessageBox.Show("电机质量参数修改失败，请将参数p344手动修改为" + g120.motorQuality.ToString() + "kg", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
@@ -819,9 +820,9 @@ namespace OneButtonCommissioning
             // The first sheet row supplies the column names and fixes the column count; data rows
             // are read up to that count. Returns null when the file is absent or its extension is
             // neither .xls nor .xlsx. Any exception is swallowed and the table built so far is
-            // returned. A sheet row with no cells, for which GetRow gives null, therefore ends the
-            // read with only the rows before it. Header cells must be text, and two equal header
-            // texts stop the read while columns are added.
+            // returned. A sheet row with no cells stays in the table as a row with no values, so
+            // the rows after it keep their indices. Header cells are taken as their text, and two
+            // equal header texts stop the read while columns are added.
             IWorkbook workbook = null;
             ISheet sheet;
             DataTable dt = null;
@@ -831,19 +832,21 @@ namespace OneButtonCommissioning
 
                 if (fileInfo.Exists)
                 {
-                    FileStream fileStream = fileInfo.OpenRead();
-                    switch (fileInfo.Extension)
+                    using (FileStream fileStream = fileInfo.OpenRead())
                     {
-                        case ".xls":
-                            //把xls文件读入workbook变量里，之后就可以关闭了
-                            workbook = new HSSFWorkbook(fileStream);
-                            break;
-                        case ".xlsx":
-                            //把xlsx文件读入workbook变量里，之后就可以关闭了
-                            workbook = new XSSFWorkbook(fileStream);
-                            break;
+                        switch (fileInfo.Extension)
+                        {
+                            case ".xls":
+                                //把xls文件读入workbook变量里，之后就可以关闭了
+                                workbook = new HSSFWorkbook(fileStream);
+                                break;
+                            case ".xlsx":
+                                //把xlsx文件读入workbook变量里，之后就可以关闭了
+                                workbook = new XSSFWorkbook(fileStream);
+                                break;
+                        }
+                        fileStream.Close();
                     }
-                    fileStream.Close();
                 }
 
 
@@ -858,7 +861,7 @@ namespace OneButtonCommissioning
                     //填充列名 为DataTable dt类型的变量table赋值列名
                     for (int j = headerRow.FirstCellNum; j < cellCount; j++)
                     {
-                        DataColumn column = new DataColumn(headerRow.GetCell(j).StringCellValue);//列名
+                        DataColumn column = new DataColumn(headerRow.GetCell(j)?.ToString());//列名
                         dt.Columns.Add(column);//添加到dt变量里
                     }
 
@@ -868,7 +871,7 @@ namespace OneButtonCommissioning
                         IRow row = sheet.GetRow(i);
                         DataRow dataRow = dt.NewRow();
 
-                        for (int j = row.FirstCellNum; j < cellCount; j++)
+                        for (int j = (row == null || row.FirstCellNum < 0) ? cellCount : row.FirstCellNum; j < cellCount; j++)
                         {
                             //这里注意cell可能是空值Null
                             ICell cell = row.GetCell(j);
@@ -910,7 +913,7 @@ namespace OneButtonCommissioning
 
         /// <summary>
         /// Reads the sheet named sheet1 through the ACE OLEDB provider, which must be installed. If
-        /// opening or filling fails, ds stays null and the return line throws after the message.
+        /// opening or filling fails, null is returned after the message.
         /// </summary>
         public DataTable ReadSheet1ofExcel(string filePath)
         {
@@ -919,21 +922,23 @@ namespace OneButtonCommissioning
             {
                 string connString = null;
                 connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
-                OleDbConnection Conn = new OleDbConnection(connString);
-                Conn.Open();
-                string strSql = "select * from [sheet1$]";
-                OleDbDataAdapter da = null;
-                da = new OleDbDataAdapter(strSql, Conn);
+                using (OleDbConnection Conn = new OleDbConnection(connString))
+                {
+                    Conn.Open();
+                    string strSql = "select * from [sheet1$]";
+                    OleDbDataAdapter da = null;
+                    da = new OleDbDataAdapter(strSql, Conn);
 
-                ds = new DataSet();
-                da.Fill(ds, "sheet1");
-                Conn.Close();
+                    ds = new DataSet();
+                    da.Fill(ds, "sheet1");
+                    Conn.Close();
+                }
             }
             catch (Exception ex)
             {
                 MessageBox.Show("数据绑定 Excel 失败！失败原因：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
             }
-            return ds.Tables["sheet1"];
+            return ds?.Tables["sheet1"];
         }
 
 
@@ -948,21 +953,23 @@ namespace OneButtonCommissioning
             {
                 string connString = null;
                 connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
-                OleDbConnection Conn = new OleDbConnection(connString);
-                Conn.Open();
-                string strSql = "select * from [sheet2$]";
-                OleDbDataAdapter da = null;
-                da = new OleDbDataAdapter(strSql, Conn);
+                using (OleDbConnection Conn = new OleDbConnection(connString))
+                {
+                    Conn.Open();
+                    string strSql = "select * from [sheet2$]";
+                    OleDbDataAdapter da = null;
+                    da = new OleDbDataAdapter(strSql, Conn);
 
-                ds = new DataSet();
-                da.Fill(ds, "sheet2"); 
-                Conn.Close();
+                    ds = new DataSet();
+                    da.Fill(ds, "sheet2"); 
+                    Conn.Close();
+                }
             }
             catch (Exception ex)
             {
                 MessageBox.Show("数据绑定 Excel 失败！失败原因：" + ex.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
             }
-            return ds.Tables["sheet2"];
+            return ds?.Tables["sheet2"];
         }
 
         // 创建新设备
@@ -1752,6 +1759,7 @@ namespace OneButtonCommissioning
             DriveObject driveObject = CreateOfflineDriveObject(device);
 
             DataTable intable = ReadSheet2ofExcel(pathparametervaluerecording);
+            if (intable == null) return;
 
             String[] strParameterName_c = new String[500];
 
@@ -1810,6 +1818,7 @@ namespace OneButtonCommissioning
             OnlineDriveObject driveObject = CreateOnlineDriveObject(device);
 
             DataTable intable = ReadSheet2ofExcel(pathparametervaluerecording);
+            if (intable == null) return;
 
             String[] strParameterName_c = new String[500];
 
@@ -2484,7 +2493,7 @@ namespace OneButtonCommissioning
 
         /// <summary>
         /// Checks every text field before touching the drive and shows one message per bad field,
-        /// so a single run reports all of them. Any failure up to the first return gives false
+        /// so a single run reports all of them. Any failure, the SSI checks included, gives false
         /// before SetEncoder. Accepted values are: interface Terminal, DSub or DriveCliQ; type HTL,
         /// TTL, SSI+HTL, SSI+TTL or EnDat 2.1+SIN/COS; voltage 24V or 5V; polarity 单极性 or 双极性; zero
         /// mark and speed inversion 是 or 否. All matches are exact and case-sensitive.
@@ -2683,6 +2692,8 @@ namespace OneButtonCommissioning
                     returnvalue = false;
                     MessageBox.Show("编码器单圈分辨率参数错误！", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                 }
+
+                if (!returnvalue) return false;
 
                 try
                 {

@@ -27,8 +27,8 @@ namespace InverterEdge.Tests
                 Ui.Commission("G120");
                 Assert.True(dialogs.Saw("SINAMICS G120 自动组态与调试结束"), string.Join(" | ", dialogs.Texts));
                 Assert.Contains("127.0.0.11 write DB10 start 0 bytes 00 03", drives.Writes);
-                Assert.Contains("127.0.0.11 write DB341 start 0 bytes 00 00 00 00", drives.Writes);
-                Assert.Contains("127.0.0.11 write DB344 start 0 bytes 00 00 00 00", drives.Writes);
+                // A motor by nameplate gives no inertia or mass: p341 and p344 keep the drive's values.
+                Assert.DoesNotContain(drives.Writes, w => w.Contains("DB341") || w.Contains("DB344"));
                 Assert.Contains("127.0.0.11 write DB10 start 0 bytes 00 00", drives.Writes);
             }
             var project = OpenSaved();
@@ -46,10 +46,14 @@ namespace InverterEdge.Tests
             Ui.SetCells(Sheet, 0, (10, 2, "2KJ8001-0EA00-0AA0"), (11, 2, "460"), (12, 2, "60"), (0, 5, "Q79"));
             try
             {
-                using (var dialogs = new Dialogs(Dialogs.ConfigureOnly))
+                using (var drives = new S7Drives("127.0.0.11", "127.0.0.12"))
+                using (var dialogs = new Dialogs())
                 {
                     Ui.Commission("G120");
                     Assert.True(dialogs.Saw("SINAMICS G120 自动组态与调试结束"), string.Join(" | ", dialogs.Texts));
+                    // Its inertia (0.0012 kgm²) and mass (9.5 kg) go to p341 and p344.
+                    Assert.Contains("127.0.0.11 write DB341 start 0 bytes 3A 9D 49 52", drives.Writes);
+                    Assert.Contains("127.0.0.11 write DB344 start 0 bytes 41 18 00 00", drives.Writes);
                 }
                 var project = OpenSaved();
                 Assert.Equal(new object[] { 460f, 1.43f, 60f, 1690f }, new[] { "p304", "p305", "p310", "p311" }.Select(p => Offline(project, p)));
@@ -86,7 +90,7 @@ namespace InverterEdge.Tests
         }
 
         [Fact]
-        public void MotorDataTheProjectionRefusesEndsTheRunUnsaved()
+        public void RefusedMotorOrEncoderDataEndsTheRunUnsaved()
         {
             Ui.Restore(Sheet);
             Ui.SetCells(Sheet, 0, (11, 2, "0"));
@@ -96,6 +100,18 @@ namespace InverterEdge.Tests
                 {
                     Ui.Commission("G120");
                     Assert.True(dialogs.Saw("电机配置错误，请修改配置参数并重新开始一键调试。"));
+                    Assert.False(dialogs.Saw("请确认是否下载设备"));
+                }
+                Assert.Empty(OpenSaved().Devices);
+
+                // An SSI encoder typed into the sheet has no coding or resolutions there.
+                Ui.Restore(Sheet);
+                Ui.SetCells(Sheet, 0, (1, 5, "DriveCliQ"), (2, 5, "SSI+HTL"));
+                using (var dialogs = new Dialogs())
+                {
+                    Ui.Commission("G120");
+                    Assert.True(dialogs.Saw("绝对值编码方式参数错误！"));
+                    Assert.True(dialogs.Saw("编码器配置错误，请修改配置参数并重新开始一键调试。"));
                     Assert.False(dialogs.Saw("请确认是否下载设备"));
                 }
                 Assert.Empty(OpenSaved().Devices);

@@ -71,6 +71,25 @@ namespace InverterEdge.Tests
         }
 
         [Fact]
+        public void ARunThatFailsSaysWhy()
+        {
+            Ui.Restore("G120_Device_List.xlsx");
+            Ui.SetCells("G120_Device_List.xlsx", 0, (2, 2, "zwei"));
+            try
+            {
+                using (var dialogs = new Dialogs())
+                {
+                    Ui.Commission("G120");
+                    Assert.StartsWith("一键调试因错误结束：", dialogs.Texts.Last());
+                }
+            }
+            finally
+            {
+                Ui.Restore("G120_Device_List.xlsx");
+            }
+        }
+
+        [Fact]
         public void InverterSelectionStartsThePickedSeriesAndAsksForAPortFirst()
         {
             var main = Ui.Main;

@@ -60,16 +60,24 @@ namespace InverterEdge.Tests
             return item;
         }
 
-        /// <summary>Clicks a menu entry of 功能 > 一键调试 and waits until the run it starts has ended.</summary>
+        /// <summary>
+        /// Clicks a menu entry of 功能 > 一键调试 and waits until the run it starts has ended and the
+        /// status is idle again (after the box of a run that failed, if any).
+        /// </summary>
         public static void Commission(string series, int seconds = 180)
         {
-            var worker = (System.ComponentModel.BackgroundWorker)typeof(MainWindow)
-                .GetField("backgroundWorker_Openness", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
+            var worker = (System.ComponentModel.BackgroundWorker)Field("backgroundWorker_Openness");
+            var status = (ToolStripStatusLabel)Field("toolStripStatusLabel1");
             Thread.Sleep(1000);   // the flows back up an older project folder under a name to the second
             OnUi(() => Menu("功能", "一键调试", series).PerformClick());
             for (int i = 0; i < seconds * 10 && worker.IsBusy; i++) Thread.Sleep(100);
             Assert.False(worker.IsBusy, "the run did not end");
+            string text = null;
+            for (int i = 0; i < 100 && text != "当前状态：空闲"; i++) { Thread.Sleep(100); OnUi(() => text = status.Text); }
         }
+
+        private static object Field(string name) =>
+            typeof(MainWindow).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Main);
 
         /// <summary>Runs a flow on a worker thread, as the BackgroundWorker does, and waits for it.</summary>
         public static void RunFlow(Action flow, int seconds = 120)
@@ -180,6 +188,7 @@ namespace InverterEdge.Tests
 
         public void Dispose()
         {
+            if (process.HasExited) return;
             process.Kill();
             process.WaitForExit();
         }
