@@ -265,6 +265,7 @@ namespace InverterEdge
                     {
 
                         G120_0.MyDrive = CreateNewDevice(G120_0.deviceType, tempMLFB, G120_0.PMMLFB, G120_0.deviceName);
+                        if (G120_0.MyDrive == null) return;                                                                  // 控制单元无法创建，已提示原因
                         G120_0.MyDrive.Items[0].Name = G120_0.DriveObjectName;
                         subnet = CreateDriveDeviceNetworkAtrribute(G120_0.MyDrive, G120_0.IPAddress, G120_0.subNet);// 为设备项目创建IP以及子网属性
                         G120_0.driveobjectNo = 0;                                                                                                // 在S120中，Infeed和Motormodule的传动对象编号不同
@@ -1013,7 +1014,7 @@ namespace InverterEdge
                 driveobject = device.Items[1].GetService<DriveObjectContainer>().DriveObjects[0];
                 driveparametercombination = driveobject.Parameters;
                 DriveParameter p3410 = driveparametercombination.Find("r863");
-                // The loop starts at index 2 in both branches and ends at DeviceItems count - 2.
+                // The loop starts after the line module at index 2 and ends at DeviceItems count - 2.
                 for (int tempno = 2; tempno < (devicenumber - 1); tempno++)
                 {
                     driveobject = device.Items[tempno].GetService<DriveObjectContainer>().DriveObjects[0];
@@ -1039,7 +1040,8 @@ namespace InverterEdge
             }
             else
             {
-                for (int tempno = 2; tempno < devicenumber - 1; tempno++)
+                // Without a line module the motor modules start at index 1.
+                for (int tempno = 1; tempno < devicenumber - 1; tempno++)
                 {
                     driveobject = device.Items[tempno].GetService<DriveObjectContainer>().DriveObjects[0];
                     driveparametercombination = driveobject.Parameters;
@@ -1078,6 +1080,7 @@ namespace InverterEdge
             string strCUNumberimport = null;
             string strPMMLFBimport = null;
             DataTable myDataTable = ReadAnySheetofExcel(pathExcel, strsheetname);
+            if (myDataTable == null) return;                                                // 读取失败，已提示原因
             /* 获取列表中的关键参数 */
             {
                 // With the header row skipped, Rows[2] and Rows[3] are sheet rows 4 and 5.
@@ -1121,25 +1124,27 @@ namespace InverterEdge
                     string connString = null;
                     //用于excel 2007 
                     connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
-                    OleDbConnection conn = new OleDbConnection(connString);
-                    conn.Open();
-                    // The ACE provider treats the first sheet row as column headers unless told
-                    // otherwise. Every Rows[n] in this class is therefore sheet row n + 2.
-                    // Example: Rows[0][1] is cell B2 and Rows[18][5] is cell F20.
-                    string strcomm = "select * from [" + sheetName.Replace("]", "") + "$]";
-                    OleDbDataAdapter adapter = null;
-                    adapter = new OleDbDataAdapter(strcomm, conn);
-                    ds = new DataSet();
-                    adapter.Fill(ds, sheetName);
-                    conn.Close();
+                    using (OleDbConnection conn = new OleDbConnection(connString))
+                    {
+                        conn.Open();
+                        // The ACE provider treats the first sheet row as column headers unless told
+                        // otherwise. Every Rows[n] in this class is therefore sheet row n + 2.
+                        // Example: Rows[0][1] is cell B2 and Rows[18][5] is cell F20.
+                        string strcomm = "select * from [" + sheetName.Replace("]", "") + "$]";
+                        OleDbDataAdapter adapter = null;
+                        adapter = new OleDbDataAdapter(strcomm, conn);
+                        ds = new DataSet();
+                        adapter.Fill(ds, sheetName);
+                        conn.Close();
+                    }
                 }
                 catch (Exception exception)
                 {
                     MessageBox.Show("数据绑定 Excel 失败！失败原因：" + exception.Message, "提示信息", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
                 // The returned table carries the sheet name passed in, for example "sheet1",
-                // because Fill was given that name as the table name.
-                return ds.Tables[sheetName];
+                // because Fill was given that name as the table name. A failed read returns null.
+                return ds?.Tables[sheetName];
             }
         }
         public static Device CreateNewDevice(int devicetype, string CUordernumber, string PMordernumber, string deviceName)
@@ -1970,13 +1975,13 @@ namespace InverterEdge
                 driveparameter = driveparametercombination.Find("r2");
 
                 driveobjectstate = Convert.ToInt16((driveparameter.Value).ToString());
-                ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4); // 读取p1960[0]
-                // p1960 is read every second until it reads "0". A failed read leaves null, which
-                // also keeps the loop going.
+                // p1960 is read every second until it reads "0". A failed read throws, and the
+                // catch below restores the parameters and returns false.
+                if (!ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4)) throw new Exception("无法读取p1960"); // 读取p1960[0]
                 while (deviceaddress1body4 != "0")
                 {
                     Thread.Sleep(1000);
-                    ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4); // 旋转测量
+                    if (!ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4)) throw new Exception("无法读取p1960"); // 旋转测量
                 }
                 Thread.Sleep(2000);
 
@@ -2037,11 +2042,11 @@ namespace InverterEdge
                         driveparameter = driveparametercombination.Find("r2");
                         driveobjectstate = Convert.ToInt16((driveparameter.Value).ToString());
                     }
-                    ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4); // 速度环优化
+                    if (!ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4)) throw new Exception("无法读取p1960"); // 速度环优化
                     while (deviceaddress1body4 != "0")
                     {
                         Thread.Sleep(1000);
-                        ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4); // 速度环优化
+                        if (!ReadInverterParameterInt(deviceIP, driveobjectno + 1, "1960", 0, ref deviceaddress1body4)) throw new Exception("无法读取p1960"); // 速度环优化
                     }
                     Thread.Sleep(2000);
                     /* 检查辨识是否成功 */

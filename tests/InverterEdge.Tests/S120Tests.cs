@@ -56,10 +56,23 @@ namespace InverterEdge.Tests
                     Ui.Commission("S120");
                     Assert.True(dialogs.Saw("SINAMICS S120 自动组态与调试结束"), string.Join(" | ", dialogs.Texts));
                 }
-                var items = OpenSaved().Devices[0].Items;
+                var project = OpenSaved();
+                var items = project.Devices[0].Items;
                 Assert.Equal(new[] { "CU_01", "Axis_01", "Axis_02", "Axis_03", "TM31_01" }, items.Select(i => i.Name));
                 Assert.Equal(3000, Offline(items[1], "p1082[0]"));
                 Assert.Equal(0, Offline(items[4], "p4076[0]"));
+
+                // Downloading that project sets p864 of every motor module to 0, the first one included.
+                items[1].GetService<DriveObjectContainer>().DriveObjects[0].Parameters.Find("p864").Value = 1;
+                project.Save();
+                using (new S7Drives("127.0.0.21"))
+                using (var dialogs = new Dialogs(text => text.StartsWith("如创建一个新项目") || text.Contains("辨识") ? DialogResult.Cancel : DialogResult.OK))
+                {
+                    FileDialogs.Answer(ProjectFile);
+                    Ui.Commission("S120");
+                    Assert.True(dialogs.Saw("SINAMICS S120 自动组态与调试结束"), string.Join(" | ", dialogs.Texts));
+                }
+                Assert.Equal(0, Offline(OpenSaved().Devices[0].Items[1], "p864"));
             }
             finally
             {
@@ -85,7 +98,31 @@ namespace InverterEdge.Tests
         }
 
         [Fact]
-        public void AnEmptyFirstSheetEndsTheRun()
+        public void ADriveLostDuringTheRotatingMeasurementEndsItsIdentification()
+        {
+            Ui.Restore(Sheet);
+            var drives = new S7Drives("127.0.0.21", "127.0.0.22");
+            try
+            {
+                using (var dialogs = new Dialogs(text =>
+                {
+                    if (text.StartsWith("危险！电机即将开始转动")) drives.Dispose();
+                    return DialogResult.OK;
+                }))
+                {
+                    Ui.Commission("S120");
+                    Assert.True(dialogs.Saw("无法完成Axis_02动态辨识的原因：无法读取p1960"), string.Join(" | ", dialogs.Texts));
+                    Assert.True(dialogs.Saw("SINAMICS S120 自动组态与调试结束"));
+                }
+            }
+            finally
+            {
+                drives.Dispose();
+            }
+        }
+
+        [Fact]
+        public void AnEmptyFirstSheetOrAControlUnitThatCannotBeCreatedEndsTheRun()
         {
             var book = new XSSFWorkbook();
             book.CreateSheet("sheet1").CreateRow(0).CreateCell(0).SetCellValue("项目");
@@ -97,6 +134,15 @@ namespace InverterEdge.Tests
                     Ui.Commission("S120");
                     Assert.True(dialogs.Saw("配置表为空"));
                     Assert.False(dialogs.Saw("SINAMICS S120 自动组态与调试结束"));
+                }
+
+                // A blank firmware version: the message says why, and the run ends there.
+                Ui.Restore(Sheet);
+                Ui.SetCells(Sheet, 0, (7, 1, ""));
+                using (var dialogs = new Dialogs())
+                {
+                    Ui.Commission("S120");
+                    Assert.StartsWith("无法创建设备控制单元的原因", dialogs.Texts.Last());
                 }
             }
             finally
