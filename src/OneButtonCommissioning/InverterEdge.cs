@@ -201,17 +201,17 @@ namespace OneButtonCommissioning
                 // The TIA Portal instance must exist before OpenMyProject, because Open goes
                 // through projects.
                 CreateTiaPortalProject();
-                var temp01 = false;
+                var projectOpened = false;
 
                 // The file dialog is shown through Invoke because this method runs on the
                 // BackgroundWorker thread and the dialog needs the UI thread.
                 this.Invoke(new MethodInvoker(
                             delegate
                             {
-                                temp01 = OpenMyProject();
+                                projectOpened = OpenMyProject();
                             })
                                        );
-                if (temp01)
+                if (projectOpened)
                 {
                     if (project.Devices.Count == 0)
                     {
@@ -253,8 +253,6 @@ namespace OneButtonCommissioning
             #region G120一键调试
             string deviceListFilePath = rootPath + @"\G120_Device_List.xlsx";
             string deviceListFilePath_SIMOGEAR = Directory.GetParent(Environment.CurrentDirectory)?.ToString()+ @"\G120_Device_List_SIMOGEAR_final-20220726-v02.1.xlsx";
-            
-            string physicalFilePath = deviceListFilePath_SIMOGEAR;
 
 
             DataTable dt = null;
@@ -278,10 +276,10 @@ namespace OneButtonCommissioning
             else if(isNewProject)
             {
                 String STemp = null;
-                String STemp1 = null;
-                String STemp2 = null;
-                String STemp3 = null;
-                String STemp4 = null;
+                String motorOrderNumber = null;
+                String motorVoltageText = null;
+                String motorFrequencyText = null;
+                String encoderOptionCode = null;
 
                 // 读取表格中的设备名称数据
                 g120.deviceName = dt.Rows[0][2].ToString();
@@ -324,11 +322,11 @@ namespace OneButtonCommissioning
                 int intTel2 = Convert.ToInt16(Tel2);
 
                 // 读取电机类型
-                STemp1 = dt.Rows[10][2].ToString();
+                motorOrderNumber = dt.Rows[10][2].ToString();
                 // A blank motor type cell means nameplate entry. Rows 11 to 16 are read as
                 // voltage, frequency, power, power factor, current and speed, in that row order.
                 // Torque, efficiency, inertia and mass stay 0 on this path.
-                if (STemp1 == null || STemp1.Length == 0)
+                if (motorOrderNumber == null || motorOrderNumber.Length == 0)
                 {
                     // 读取表格中的电机铭牌参数
                     STemp = dt.Rows[11][2].ToString();
@@ -355,24 +353,24 @@ namespace OneButtonCommissioning
                 {
 
                     // Read Motor From SIMOGEAR Database
-                    STemp2 = dt.Rows[11][2].ToString();
-                    STemp3 = dt.Rows[12][2].ToString();
+                    motorVoltageText = dt.Rows[11][2].ToString();
+                    motorFrequencyText = dt.Rows[12][2].ToString();
                     
                     // With a motor type given, row 11 (voltage) and row 12 (frequency) serve only
                     // as search keys in the SIMOGEAR table. The motor data itself comes from the
                     // matching row.
-                    if (STemp2 == null || STemp3 == null || STemp2.Length == 0 || STemp3.Length == 0)
+                    if (motorVoltageText == null || motorFrequencyText == null || motorVoltageText.Length == 0 || motorFrequencyText.Length == 0)
                     {
                         MessageBox.Show("请在G120配置表格中正确配置SIMOGEAR电机的额定电压和额定频率参数，并重新开始一键调试", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                         return;
                     }
 
-                    dt_simogear = ReadAnySheetofExcelFile(physicalFilePath, 0);
+                    dt_simogear = ReadAnySheetofExcelFile(deviceListFilePath_SIMOGEAR, 0);
                     // Frequency and voltage are placed unquoted, so those cells must hold plain
                     // numbers. The order number is quoted, and a quote character inside it ends
                     // the literal early and makes Select throw. When several rows match, the first
                     // one is used.
-                    string conditions_OrderNumber = "订货号 = '" + STemp1 + "'" + "and " + "额定频率（Hz）= " + STemp3 + "and " + "额定电压（V）= " + STemp2;
+                    string conditions_OrderNumber = "订货号 = '" + motorOrderNumber + "'" + "and " + "额定频率（Hz）= " + motorFrequencyText + "and " + "额定电压（V）= " + motorVoltageText;
                     DataRow[] foundRows = dt_simogear.Select(conditions_OrderNumber);
 
                     if (foundRows == null || foundRows.Length == 0)
@@ -410,13 +408,13 @@ namespace OneButtonCommissioning
                         g120.motorInertia = Convert.ToSingle(STemp);//电机转动惯量,kgm^2 
 
                         STemp = foundRows[0][13].ToString();
-                        g120.motorQuality = Convert.ToSingle(STemp);//电机质量,kg
+                        g120.motorMass = Convert.ToSingle(STemp);//电机质量,kg
                     }
                 }
 
 
                 // Read SIMOGEAR Encoder No from EXcel
-                STemp4 = dt.Rows[0][5].ToString();
+                encoderOptionCode = dt.Rows[0][5].ToString();
                 // Encoder data comes from the second sheet (index 1) of the same SIMOGEAR file
                 // used for motors, located in the parent of the working directory.
                 var physicalFilePath_encoder = Directory.GetParent(Environment.CurrentDirectory)?.ToString() + @"\G120_Device_List_SIMOGEAR_final-20220726-v02.1.xlsx";
@@ -424,7 +422,7 @@ namespace OneButtonCommissioning
                 // A blank option code means the encoder is taken as typed in sheet column 5, rows
                 // 1–8. Q79, Q82 and Q83 take the branch that also fills the SSI fields. Any other
                 // code is looked up with fixed defaults for fine resolution and speed inversion.
-                if (STemp4 == null || STemp4.Length == 0)
+                if (encoderOptionCode == null || encoderOptionCode.Length == 0)
                 {   //读取编码器的内容
                     g120.encoderInterface = dt.Rows[1][5].ToString();
                     g120.encoderType = dt.Rows[2][5].ToString();
@@ -435,11 +433,11 @@ namespace OneButtonCommissioning
                     g120.encoderFineRes = dt.Rows[7][5].ToString();
                     g120.encoderSpeedInvert = dt.Rows[8][5].ToString();
                 }
-                else if(STemp4 == "Q79" || STemp4 == "Q82" || STemp4 == "Q83")
+                else if(encoderOptionCode == "Q79" || encoderOptionCode == "Q82" || encoderOptionCode == "Q83")
                 {
                     // HTLe and TTLe Encoder
                     dt_encoder = ReadAnySheetofExcelFile(physicalFilePath_encoder, 1);
-                    string findconditions = "选件代码 = '" + STemp4 + "'" ;
+                    string findconditions = "选件代码 = '" + encoderOptionCode + "'" ;
                     DataRow[] foundRows_encoder = dt_encoder.Select(findconditions);
 
                     if (foundRows_encoder == null || foundRows_encoder.Length == 0)
@@ -468,7 +466,7 @@ namespace OneButtonCommissioning
                 else 
                 {
                     dt_encoder = ReadAnySheetofExcelFile(physicalFilePath_encoder, 1);
-                    string findconditions = "选件代码 = '" + STemp4 + "'";
+                    string findconditions = "选件代码 = '" + encoderOptionCode + "'";
                     DataRow[] foundRows_encoder = dt_encoder.Select(findconditions);
 
                     if (foundRows_encoder == null || foundRows_encoder.Length == 0)
@@ -536,10 +534,10 @@ namespace OneButtonCommissioning
                 // 写入硬件工艺参数
                 WriteOfflineDriveObjectParameter(g120.deviceDrive, g120.parameterName, g120.parameterValue, g120.controlMode);
                 // 配置电机参数
-                var temp03 = SetDrvieObjectMotorConfiguration(g120);
+                var configured = SetDrvieObjectMotorConfiguration(g120);
                 // A refused motor projection ends the run before encoder setup and download, and
                 // the project is not saved.
-                if (temp03 == false)
+                if (configured == false)
                 {
                     MessageBox.Show("电机配置错误，请修改配置参数并重新开始一键调试。", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                     return;
@@ -547,14 +545,14 @@ namespace OneButtonCommissioning
 
 
                 // 配置编码器参数
-                if ((g120.encoderInterface.Length != 0) || (STemp4.Length != 0))
+                if ((g120.encoderInterface.Length != 0) || (encoderOptionCode.Length != 0))
                 {
                     // Reached whenever an option code was given, because both lookup branches
                     // always fill encoderInterface. With a blank code it runs only when the
                     // sheet's interface cell is filled.
-                    temp03 = SetDrvieObjectEncoderConfiguration(g120);
+                    configured = SetDrvieObjectEncoderConfiguration(g120);
                   
-                    if (temp03 == false)
+                    if (configured == false)
                     {
                         MessageBox.Show("编码器配置错误，请修改配置参数并重新开始一键调试。", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                         return;
@@ -580,20 +578,20 @@ namespace OneButtonCommissioning
             {
                 // The subnet name, not the Subnet object, selects the PC-side connection for the
                 // download.
-                var temp1 = DownloadDriveDevice(g120.deviceDrive, g120.IPAddress, g120.subNet);
+                var downloaded = DownloadDriveDevice(g120.deviceDrive, g120.IPAddress, g120.subNet);
 
-                if (temp1)
+                if (downloaded)
                 {
                     // A failed go-online only shows a message. CheckFaults still runs and needs
                     // the online drive object.
                     OnlineDriveDevice(g120.deviceDrive);
 
                     // 清除故障
-                    var temp2 = CheckFaults(g120.deviceDrive);
+                    var faultsCleared = CheckFaults(g120.deviceDrive);
                     // Writes and identification happen only when CheckFaults returns true.
                     // Otherwise the drive goes straight offline and the flow moves on to copying.
                     // p341 and p344 go in while p10 is 3, and p10 is returned to 0 after both.
-                    if (temp2)
+                    if (faultsCleared)
                     {
                         //控制方式设置为速度控制
                         WriteInverterParameterInt(g120.IPAddress, 0, "10", 0, 3);
@@ -602,17 +600,17 @@ namespace OneButtonCommissioning
                         // Only a SIMOGEAR motor gives inertia and mass. By nameplate or from an
                         // existing project they hold 0, and p341 and p344 keep the drive's values.
                         // A failed write only asks for a manual edit, and the run goes on.
-                        var e = g120.motorInertia == 0 || WriteInverterParameterFloat(g120.IPAddress, 0, "341", 0, g120.motorInertia);
-                        if (e == false)
+                        var inertiaWritten = g120.motorInertia == 0 || WriteInverterParameterFloat(g120.IPAddress, 0, "341", 0, g120.motorInertia);
+                        if (inertiaWritten == false)
                         {
                             MessageBox.Show("电机转动惯量参数修改失败，请将参数p341手动修改为" + g120.motorInertia.ToString() + "kgm²", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                         }
 
                         //修改电机质量参数
-                        var e1 = g120.motorQuality == 0 || WriteInverterParameterFloat(g120.IPAddress, 0, "344", 0, g120.motorQuality);
-                        if (e1 == false)
+                        var massWritten = g120.motorMass == 0 || WriteInverterParameterFloat(g120.IPAddress, 0, "344", 0, g120.motorMass);
+                        if (massWritten == false)
                         {
-                            MessageBox.Show("电机质量参数修改失败，请将参数p344手动修改为" + g120.motorQuality.ToString() + "kg", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                            MessageBox.Show("电机质量参数修改失败，请将参数p344手动修改为" + g120.motorMass.ToString() + "kg", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                         }
 
                         //控制方式设置为速度转矩控制无模式
@@ -721,7 +719,7 @@ namespace OneButtonCommissioning
             openfiledialog.Filter = "所支持的文件(*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13; *.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13)|*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13; *.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13|TIA Portal 项目(*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13)|*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13|已压缩的项目(*.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13)|*.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13|所有文件(*.*)|*.*";
             openfiledialog.RestoreDirectory = true;
             openfiledialog.ShowDialog();
-            this.projectPath = openfiledialog.FileName.ToString();
+            this.projectPath = openfiledialog.FileName;
 
             if (!String.IsNullOrEmpty(projectPath))
             {
@@ -765,13 +763,11 @@ namespace OneButtonCommissioning
         /// </summary>
         public string S120_OpenMyProject_Path()
         {
-            string myProjPath = null;
             OpenFileDialog openfiledialog = new OpenFileDialog();
             openfiledialog.Filter = "所支持的文件(*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13; *.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13)|*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13; *.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13|TIA Portal 项目(*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13)|*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13|已压缩的项目(*.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13)|*.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13|所有文件(*.*)|*.*";
             openfiledialog.RestoreDirectory = true;
             openfiledialog.ShowDialog();
-            myProjPath = openfiledialog.FileName.ToString();
-            return myProjPath;
+            return openfiledialog.FileName;
         }
 
         /// <summary>
@@ -779,13 +775,11 @@ namespace OneButtonCommissioning
         /// </summary>
         public string S210_OpenMyProject_Path()
         {
-            string myProjPath = null;
             OpenFileDialog openfiledialog = new OpenFileDialog();
             openfiledialog.Filter = "所支持的文件(*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13; *.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13)|*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13; *.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13|TIA Portal 项目(*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13)|*.ap17; *.ap16; *.ap15_1; *.ap15; *.ap14; *.ap13|已压缩的项目(*.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13)|*.zap17; *.zap16; *.zap15_1; *.zap15; *.zap14; *.zap13|所有文件(*.*)|*.*";
             openfiledialog.RestoreDirectory = true;
             openfiledialog.ShowDialog();
-            myProjPath = openfiledialog.FileName.ToString();
-            return myProjPath;
+            return openfiledialog.FileName;
         }
 
         // Examples about how to get device attributes
@@ -793,21 +787,20 @@ namespace OneButtonCommissioning
         {
             // Shows one message box per attribute, name and value, in the order GetAttributeInfos
             // returns them.
-            IList<string> Attributes = new List<string>();
+            IList<string> attributeNames = new List<string>();
 
-            IList<EngineeringAttributeInfo> info2 = device.GetAttributeInfos();
-            foreach (EngineeringAttributeInfo ss in info2)
+            IList<EngineeringAttributeInfo> attributeInfos = device.GetAttributeInfos();
+            foreach (EngineeringAttributeInfo attributeInfo in attributeInfos)
             {
-                string m = ss.Name;
-                Attributes.Add(m);
+                attributeNames.Add(attributeInfo.Name);
             }
 
             // Read the attributes' value
-            IList<object> deviceattributes = device.GetAttributes(Attributes);
+            IList<object> deviceattributes = device.GetAttributes(attributeNames);
 
-            for (int i = 0; i < info2.Count; i++)
+            for (int i = 0; i < attributeInfos.Count; i++)
             {
-                MessageBox.Show(Attributes[i] + ":" + deviceattributes[i]);
+                MessageBox.Show(attributeNames[i] + ":" + deviceattributes[i]);
             }
         }
         #endregion
@@ -886,7 +879,7 @@ namespace OneButtonCommissioning
                                 // Cell text comes from ToString, so a formula cell yields its
                                 // formula rather than its result. Values the flows parse must be
                                 // typed into the sheet, not computed.
-                                dataRow[j] = (row.GetCell(j)).ToString();
+                                dataRow[j] = cell.ToString();
                             }
                         }
                         dt.Rows.Add(dataRow);//添加的dataTable变量里
@@ -920,14 +913,12 @@ namespace OneButtonCommissioning
             DataSet ds = null;
             try
             {
-                string connString = null;
-                connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
+                string connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
                 using (OleDbConnection Conn = new OleDbConnection(connString))
                 {
                     Conn.Open();
                     string strSql = "select * from [sheet1$]";
-                    OleDbDataAdapter da = null;
-                    da = new OleDbDataAdapter(strSql, Conn);
+                    OleDbDataAdapter da = new OleDbDataAdapter(strSql, Conn);
 
                     ds = new DataSet();
                     da.Fill(ds, "sheet1");
@@ -951,14 +942,12 @@ namespace OneButtonCommissioning
             DataSet ds = null;
             try
             {
-                string connString = null;
-                connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
+                string connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
                 using (OleDbConnection Conn = new OleDbConnection(connString))
                 {
                     Conn.Open();
                     string strSql = "select * from [sheet2$]";
-                    OleDbDataAdapter da = null;
-                    da = new OleDbDataAdapter(strSql, Conn);
+                    OleDbDataAdapter da = new OleDbDataAdapter(strSql, Conn);
 
                     ds = new DataSet();
                     da.Fill(ds, "sheet2"); 
@@ -1001,18 +990,16 @@ namespace OneButtonCommissioning
             }
             // 其它类型设备需创建功率单元
             // 查找设备中插槽的功率单元插槽，并添加设备的功率单元
-            DeviceItem PMType = null;
+            DeviceItem powerUnit = null;
             DeviceItemClassifications classification = DeviceItemClassifications.HM;
-            DeviceItemComposition dic2 = device.DeviceItems;
-            foreach (DeviceItem di in dic2)
+            DeviceItemComposition deviceItems = device.DeviceItems;
+            foreach (DeviceItem di in deviceItems)
             {
-
-                DeviceItemClassifications bb = di.Classification;
-                if (bb == classification)
+                if (di.Classification == classification)
                 {
                     try
                     {
-                        PMType = di.PlugNew("OrderNumber:" + PMordernumber, "", 3);
+                        powerUnit = di.PlugNew("OrderNumber:" + PMordernumber, "", 3);
                     }
                     catch (Exception ex)
                     {
@@ -1069,10 +1056,10 @@ namespace OneButtonCommissioning
             // CanChangeTelegram refuses only shows a message.
             DriveObject driveObject = CreateOfflineDriveObject(device);
 
-            TelegramComposition mainTelegram = driveObject.Telegrams;
+            TelegramComposition telegrams = driveObject.Telegrams;
 
             // Find main telegram
-            Telegram maintelegram = mainTelegram.Find(TelegramType.MainTelegram);
+            Telegram maintelegram = telegrams.Find(TelegramType.MainTelegram);
             if (maintelegram.TelegramNumber == intmaintelegramvalue)
             {
             }
@@ -1102,10 +1089,10 @@ namespace OneButtonCommissioning
             // nothing.
             DriveObject driveObject = CreateOfflineDriveObject(device);
 
-            TelegramComposition mainTelegram = driveObject.Telegrams;
+            TelegramComposition telegrams = driveObject.Telegrams;
 
             // Find main telegram
-            Telegram maintelegram = mainTelegram.Find(TelegramType.MainTelegram);
+            Telegram maintelegram = telegrams.Find(TelegramType.MainTelegram);
 
             if (driveObject.Telegrams.CanInsertAdditionalTelegram(sendlength, recievelength))
             {
@@ -1124,7 +1111,6 @@ namespace OneButtonCommissioning
             //控制单元参数传输
             //1.更改量纲
             DriveParameter drivepara = driveObject.Parameters.Find("p96");
-            drivepara = driveObject.Parameters.Find("p96");
             drivepara.Value = 0;
 
             //2.设置控制方式
@@ -1159,11 +1145,11 @@ namespace OneButtonCommissioning
                         // and "5", and as long as Find returns null for "1", 1.5 is written as a
                         // float. A found source with no dot suffix makes checkformat[1] throw,
                         // which ends the loop.
-                        DriveParameter drivepara1 = driveObject.Parameters.Find(checkformat[0]);
-                        if (drivepara1 != null)
+                        DriveParameter sourceParameter = driveObject.Parameters.Find(checkformat[0]);
+                        if (sourceParameter != null)
                         {
                             short numberofBit = Convert.ToInt16(checkformat[1]);
-                            drivepara.Value = drivepara1.Bits[numberofBit];
+                            drivepara.Value = sourceParameter.Bits[numberofBit];
                         }
                         else
                         {
@@ -1171,8 +1157,7 @@ namespace OneButtonCommissioning
                             // written as 3.0f. Convert.ToSingle parses with the current culture's
                             // decimal separator.
                             float floatvalue = Convert.ToSingle(strParameterValue[i]);
-                            float judgment = 0.0f;
-                            if (judgment == floatvalue)
+                            if (floatvalue == 0.0f)
                             {
                                 drivepara.Value = (int)floatvalue;
                             }
@@ -1254,29 +1239,29 @@ namespace OneButtonCommissioning
 
             OnlineDriveObject onlineDrive = deviceItem.GetService<OnlineDriveObjectContainer>().OnlineDriveObjects[0];
 
-            DriveParameter Parameters_0 = onlineDrive.Parameters.Find("p10");
-            Parameters_0.Value = 1;
+            DriveParameter p10 = onlineDrive.Parameters.Find("p10");
+            p10.Value = 1;
 
             System.Threading.Thread.Sleep(1000);
 
-            DriveParameter Parameters_01 = onlineDrive.Parameters.Find("p3900");
-            Parameters_01.Value = 3;
+            DriveParameter p3900 = onlineDrive.Parameters.Find("p3900");
+            p3900.Value = 3;
             // Each pass looks the parameter up again with Find; the loop has no pause and no pass
             // limit.
-            while (Convert.ToInt16(Parameters_01.Value)== 3)
+            while (Convert.ToInt16(p3900.Value)== 3)
             {
-                Parameters_01 = onlineDrive.Parameters.Find("p3900");
+                p3900 = onlineDrive.Parameters.Find("p3900");
             }
 
-            Parameters_0 = onlineDrive.Parameters.Find("p10");
+            p10 = onlineDrive.Parameters.Find("p10");
             // p10 is written only when it is above 0, and the loop below then waits for the drive
             // to report 0.
-            if (Convert.ToInt16(Parameters_0.Value) > 0)
-                Parameters_0.Value = 0;
+            if (Convert.ToInt16(p10.Value) > 0)
+                p10.Value = 0;
 
-            while (Convert.ToInt16(Parameters_0.Value) > 0)
+            while (Convert.ToInt16(p10.Value) > 0)
             {
-                Parameters_0 = onlineDrive.Parameters.Find("p10");
+                p10 = onlineDrive.Parameters.Find("p10");
             }
 
             // A non-zero r2131 triggers one acknowledge pulse followed by a second check. Zero
@@ -1284,16 +1269,16 @@ namespace OneButtonCommissioning
             DriveParameter faultRecognition = onlineDrive.Parameters.Find("r2131");
             if (Convert.ToUInt16(faultRecognition.Value) > 0)
             {
-                DriveParameter faultRecognition1 = onlineDrive.Parameters.Find("p2104[0]"); //send ack for failture recognition 2
+                DriveParameter faultAcknowledge = onlineDrive.Parameters.Find("p2104[0]"); //send ack for failture recognition 2
                 // Whatever p2104[0] held before is written back after the 0 → 1 edge, so an
                 // assignment made there earlier is still in place afterwards. The pauses are 0.5 s
                 // low, 1 s high and 3 s before r2131 is read again.
-                var temp1 = faultRecognition1.Value;
-                faultRecognition1.Value = 0;
+                var savedAcknowledge = faultAcknowledge.Value;
+                faultAcknowledge.Value = 0;
                 System.Threading.Thread.Sleep(500);
-                faultRecognition1.Value = 1;
+                faultAcknowledge.Value = 1;
                 System.Threading.Thread.Sleep(1000);
-                faultRecognition1.Value = temp1;
+                faultAcknowledge.Value = savedAcknowledge;
 
 
                 System.Threading.Thread.Sleep(3000);
@@ -1384,7 +1369,7 @@ namespace OneButtonCommissioning
                 // r898 is fetched up front, and only its bit 2 is linked into p840[0]. If r898 is
                 // missing, the five settings keep their values, but p1910 has already been set to
                 // 1, so the measurement still starts.
-                DriveParameter drivepara2 = onlineparamcomp.Find("r898");
+                DriveParameter r898 = onlineparamcomp.Find("r898");
 
                 drivepara = onlineparamcomp.Find("p849[0]");
                 drivepara.Value = 0;
@@ -1396,13 +1381,13 @@ namespace OneButtonCommissioning
                 drivepara.Value = 1;
 
                 drivepara = onlineparamcomp.Find("p840[0]");
-                if (drivepara2 == null)
+                if (r898 == null)
                 {
                     MessageBox.Show("Can not find the parameter", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                 }
-                if (drivepara2 != null)
+                if (r898 != null)
                 {
-                    drivepara.Value = drivepara2.Bits[2];
+                    drivepara.Value = r898.Bits[2];
                     drivepara = onlineparamcomp.Find("p844[0]");
                     drivepara.Value = 1;
                     drivepara = onlineparamcomp.Find("p848[0]");
@@ -1419,19 +1404,19 @@ namespace OneButtonCommissioning
                 drivepara = onlineparamcomp.Find("p1910");
                 // Polls until p1910 reads anything but 1. The wait ends only when the drive
                 // finishes or stops the measurement.
-                int timeout = System.Convert.ToInt16(drivepara.Value.ToString());
-                while(timeout == 1)
+                int p1910Value = System.Convert.ToInt16(drivepara.Value.ToString());
+                while(p1910Value == 1)
                 {
                     drivepara = onlineparamcomp.Find("p1910");
-                    timeout = System.Convert.ToInt16(drivepara.Value.ToString());
+                    p1910Value = System.Convert.ToInt16(drivepara.Value.ToString());
                 }
 
                 //参数恢复
                 ParaRestore(param_p840, param_p844, param_p848, param_p849, param_p852, param_p854, device);
                  
                 //结束前要关掉电机使能
-                DriveParameter Parameters = onlineDrive.Parameters.Find("p971");
-                Parameters.Value = 1;
+                DriveParameter p971 = onlineDrive.Parameters.Find("p971");
+                p971.Value = 1;
             }
             catch (Exception ex)
             {
@@ -1452,48 +1437,48 @@ namespace OneButtonCommissioning
             DeviceItem deviceItem = device.Items[0].Items[0];
             OnlineDriveObject onlineDrive = deviceItem.GetService<OnlineDriveObjectContainer>().OnlineDriveObjects[0];
 
-            Object drivepara = null;
-            DriveParameter drivepara_2 = null;
+            Object savedValue = null;
+            DriveParameter target = null;
             for (x = 0; x < 6; x++)
             {
                 switch (x)
                 {
                     case 0:
-                        drivepara = p840;
-                        drivepara_2 = onlineDrive.Parameters.Find("p840[0]");
+                        savedValue = p840;
+                        target = onlineDrive.Parameters.Find("p840[0]");
                         break;
                     case 1:
-                        drivepara = p844;
-                        drivepara_2 = onlineDrive.Parameters.Find("p844[0]");
+                        savedValue = p844;
+                        target = onlineDrive.Parameters.Find("p844[0]");
                         break;
                     case 2:
-                        drivepara = p848;
-                        drivepara_2 = onlineDrive.Parameters.Find("p848[0]");
+                        savedValue = p848;
+                        target = onlineDrive.Parameters.Find("p848[0]");
                         break;
                     case 3:
-                        drivepara = p849;
-                        drivepara_2 = onlineDrive.Parameters.Find("p849[0]");
+                        savedValue = p849;
+                        target = onlineDrive.Parameters.Find("p849[0]");
                         break;
                     case 4:
-                        drivepara = p852;
-                        drivepara_2 = onlineDrive.Parameters.Find("p852[0]");
+                        savedValue = p852;
+                        target = onlineDrive.Parameters.Find("p852[0]");
                         break;
                     case 5:
-                        drivepara = p854;
-                        drivepara_2 = onlineDrive.Parameters.Find("p854[0]");
+                        savedValue = p854;
+                        target = onlineDrive.Parameters.Find("p854[0]");
                         break;
                 }
 
-                if (drivepara is DriveParameter)
+                if (savedValue is DriveParameter)
                 {
-                    DriveParameter drivepara_1 = drivepara as DriveParameter;
+                    DriveParameter savedSource = savedValue as DriveParameter;
 
-                    String[] checkformat = drivepara_1.Name.Split('.');
-                    DriveParameter drivepara_3 = onlineDrive.Parameters.Find(checkformat[0]);
-                    if (drivepara_3 != null)
+                    String[] checkformat = savedSource.Name.Split('.');
+                    DriveParameter sourceParameter = onlineDrive.Parameters.Find(checkformat[0]);
+                    if (sourceParameter != null)
                     {
                         short numberofBit = Convert.ToInt16(checkformat[1]);
-                        drivepara_2.Value = drivepara_3.Bits[numberofBit];
+                        target.Value = sourceParameter.Bits[numberofBit];
                     }
                 }
                 else
@@ -1501,15 +1486,14 @@ namespace OneButtonCommissioning
                     // Plain saved values are converted to float. 0 goes in as an int and anything
                     // else as a float, so a saved 1 is written as 1.0f. A non-numeric value
                     // throws.
-                    float floatvalue = Convert.ToSingle(drivepara);
-                    float judgment = 0.0f;
-                    if (judgment == floatvalue)
+                    float floatvalue = Convert.ToSingle(savedValue);
+                    if (floatvalue == 0.0f)
                     {
-                        drivepara_2.Value = (int)floatvalue;
+                        target.Value = (int)floatvalue;
                     }
                     else
                     {
-                        drivepara_2.Value = floatvalue;
+                        target.Value = floatvalue;
                     }
                 }
             }
@@ -1529,9 +1513,8 @@ namespace OneButtonCommissioning
             DeviceItem deviceItem = device.Items[0].Items[0];
             OnlineDriveObject onlineDrive = deviceItem.GetService<OnlineDriveObjectContainer>().OnlineDriveObjects[0];
 
-            DriveParameter Parameters_01 = onlineDrive.Parameters.Find("p1300[0]");
-            int mycontrolmode = 0;
-            mycontrolmode = Convert.ToInt16(Parameters_01.Value.ToString());
+            DriveParameter controlModeParameter = onlineDrive.Parameters.Find("p1300[0]");
+            int mycontrolmode = Convert.ToInt16(controlModeParameter.Value.ToString());
             if (mycontrolmode < 20)
             {
                 return;
@@ -1554,7 +1537,7 @@ namespace OneButtonCommissioning
                 
                 //第一步：辨识预设置
                 DriveParameterComposition onlineparamcomp = onlineDrive.Parameters;
-                DriveParameter Parameters_02 = onlineparamcomp.Find("r898");
+                DriveParameter r898 = onlineparamcomp.Find("r898");
 
 
                 // 在线调试参数保存
@@ -1573,8 +1556,7 @@ namespace OneButtonCommissioning
 
 
                 DriveParameter p1300param = onlineparamcomp.Find("p1300[0]");
-                int controlmode = 0;
-                controlmode = Convert.ToInt16(p1300param.Value.ToString());
+                int controlmode = Convert.ToInt16(p1300param.Value.ToString());
 
                 // p10 is set to 0 for every mode that gets past both prompts, before any setting
                 // is changed.
@@ -1592,7 +1574,7 @@ namespace OneButtonCommissioning
                         drivepara.Value = 0;
 
                         drivepara = onlineparamcomp.Find("p840[0]");
-                        drivepara.Value = Parameters_02.Bits[2];
+                        drivepara.Value = r898.Bits[2];
                         drivepara = onlineparamcomp.Find("p844[0]");
                         drivepara.Value = 1;
                         drivepara = onlineparamcomp.Find("p848[0]");
@@ -1614,7 +1596,6 @@ namespace OneButtonCommissioning
                             drivepara = onlineparamcomp.Find("p1960");
                             mycontrolmode = Convert.ToInt16(drivepara.Value.ToString());
                         }
-                        Parameters_02 = onlineparamcomp.Find("r2090");
 
                         // 在线调试参数恢复
                         ParaRestore(param_p840, param_p844, param_p848, param_p849, param_p852, param_p854, device);
@@ -1639,7 +1620,7 @@ namespace OneButtonCommissioning
                         drivepara = onlineparamcomp.Find("p849[0]");
                         drivepara.Value = 0;
                         drivepara = onlineparamcomp.Find("p840[0]");
-                        drivepara.Value = Parameters_02.Bits[2];
+                        drivepara.Value = r898.Bits[2];
                         drivepara = onlineparamcomp.Find("p844[0]");
                         drivepara.Value = 1;
                         drivepara = onlineparamcomp.Find("p848[0]");
@@ -1781,25 +1762,23 @@ namespace OneButtonCommissioning
 
 
             //得到参数值数据
-            DriveParameterComposition drivepara = driveObject.Parameters;
-            DriveParameter r899param = drivepara.Find("r899");
+            DriveParameterComposition parameters = driveObject.Parameters;
+            DriveParameter parameter = parameters.Find("r899");
             try
             {
-                DateTime strDateTime;
-                strDateTime = new DateTime();
                 for (int i = 0; i < intRowofParameterValue; i++)
                 {
-                    strDateTime = DateTime.Now;
+                    DateTime sampleTime = DateTime.Now;
                     // ToLocalTime leaves DateTime.Now unchanged. The text follows the current
                     // culture, with the millisecond count added after a space and no zero padding,
                     // so 47 ms appears as "47".
-                    strparametervalue[i, 0] = strDateTime.ToLocalTime().ToString() + " " + strDateTime.Millisecond.ToString();
+                    strparametervalue[i, 0] = sampleTime.ToLocalTime().ToString() + " " + sampleTime.Millisecond.ToString();
                     for (int j = 1; j <= intfilled; j++)
                     {
 
-                        r899param = drivepara.Find(strParameterName_c[j - 1]);
-                        if (r899param != null)
-                            strparametervalue[i, j] = r899param.Value.ToString();
+                        parameter = parameters.Find(strParameterName_c[j - 1]);
+                        if (parameter != null)
+                            strparametervalue[i, j] = parameter.Value.ToString();
                     }
                 }
             }
@@ -1839,22 +1818,20 @@ namespace OneButtonCommissioning
             }
 
             //得到参数值数据
-            DriveParameterComposition drivepara = driveObject.Parameters;
-            DriveParameter r899param = drivepara.Find("r899");
+            DriveParameterComposition parameters = driveObject.Parameters;
+            DriveParameter parameter = parameters.Find("r899");
             try
             {
-                DateTime strDateTime;
-                strDateTime = new DateTime();
                 for (int i = 0; i < intRowofParameterValue; i++)
                 {
-                    strDateTime = DateTime.Now;
-                    strparametervalue[i, 0] = strDateTime.ToLocalTime().ToString() + " " + strDateTime.Millisecond.ToString();
+                    DateTime sampleTime = DateTime.Now;
+                    strparametervalue[i, 0] = sampleTime.ToLocalTime().ToString() + " " + sampleTime.Millisecond.ToString();
                     for (int j = 1; j <= intfilled; j++)
                     {
 
-                        r899param = drivepara.Find(strParameterName_c[j - 1]);
-                        if (r899param != null)
-                            strparametervalue[i, j] = r899param.Value.ToString();
+                        parameter = parameters.Find(strParameterName_c[j - 1]);
+                        if (parameter != null)
+                            strparametervalue[i, j] = parameter.Value.ToString();
                     }
                 }
             }
@@ -1934,8 +1911,7 @@ namespace OneButtonCommissioning
             try
             {
                 ///创建一个设备作为模板备用
-                IMasterCopySource imcs = device;
-                myMasterCopy = project.ProjectLibrary.MasterCopyFolder.MasterCopies.Create(imcs);
+                myMasterCopy = project.ProjectLibrary.MasterCopyFolder.MasterCopies.Create(device);
 
                 if (myMasterCopy == null)
                 {
@@ -1956,7 +1932,7 @@ namespace OneButtonCommissioning
                 try
                 {
                     //拷贝设备
-                    copiedDevices[i] = (project.Devices.CreateFrom(myMasterCopy));
+                    copiedDevices[i] = project.Devices.CreateFrom(myMasterCopy);
                 }
                 catch (Exception ex)
                 {
@@ -2340,7 +2316,7 @@ namespace OneButtonCommissioning
             bool blnresult = false;
             Sharp7.S7Client client = new Sharp7.S7Client();
             result = client.ConnectTo(deviceIpAddress, 0, 0);
-            if (result != 0)
+            if (result != S7Consts.errOK)
             {
                 MessageBox.Show("没有连接到设备");
                 return false;
@@ -2349,7 +2325,7 @@ namespace OneButtonCommissioning
             S7MultiVar writer = new S7MultiVar(client);
             byte[] buffer = new byte[2];
             // SetIntAt stores the value big-endian in two bytes, the byte order S7 uses.
-            S7.SetIntAt(buffer, 0, (Int16)parametervalue);
+            S7.SetIntAt(buffer, 0, parametervalue);
             int section = Convert.ToInt32(parameternumber);
 
             writer.Add(S7Consts.S7AreaDB, 
@@ -2358,9 +2334,7 @@ namespace OneButtonCommissioning
                                               (driveobjectno*1024+paraindex),
                                               2, ref buffer);
             result = writer.Write();
-            var Bech= client.ErrorText(writer.Results[0]);
-
-            if (writer.Results[0] == 0)
+            if (writer.Results[0] == S7Consts.errOK)
                 blnresult = true;
             else
                 blnresult = false;
@@ -2384,7 +2358,7 @@ namespace OneButtonCommissioning
             bool blnresult = false;
             Sharp7.S7Client client = new Sharp7.S7Client();
             result = client.ConnectTo(deviceIpAddress, 0, 0);
-            if (result != 0)
+            if (result != S7Consts.errOK)
             {
                 MessageBox.Show("没有连接到设备");
                 return false;
@@ -2392,7 +2366,7 @@ namespace OneButtonCommissioning
 
             S7MultiVar writer = new S7MultiVar(client);
             byte[] buffer = new byte[4];
-            S7.SetRealAt(buffer, 0, (System.Single)parametervalue);
+            S7.SetRealAt(buffer, 0, parametervalue);
             int section = Convert.ToInt32(parameternumber);
 
             writer.Add(S7Consts.S7AreaDB, 
@@ -2401,9 +2375,7 @@ namespace OneButtonCommissioning
                                                (driveobjectno * 1024 + paraindex),
                                                4, ref buffer);
             result = writer.Write();
-            var Bech = client.ErrorText(writer.Results[0]);
-
-            if (writer.Results[0] == 0)
+            if (writer.Results[0] == S7Consts.errOK)
                 blnresult = true;
             else
                 blnresult = false;
@@ -2485,9 +2457,7 @@ namespace OneButtonCommissioning
                 }
             });
 
-            var temp03 = driveConfigService.ProjectMotorConfiguration(motorConfiguration, 0);
-
-            return temp03;
+            return driveConfigService.ProjectMotorConfiguration(motorConfiguration, 0);
         }
 
 
@@ -2495,7 +2465,7 @@ namespace OneButtonCommissioning
         /// Checks every text field before touching the drive and shows one message per bad field,
         /// so a single run reports all of them. Any failure, the SSI checks included, gives false
         /// before SetEncoder. Accepted values are: interface Terminal, DSub or DriveCliQ; type HTL,
-        /// TTL, SSI+HTL, SSI+TTL or EnDat 2.1+SIN/COS; voltage 24V or 5V; polarity 单极性 or 双极性; zero
+        /// TTL, SSI+HTL, SSI+TTL or EnDat 2.1+SIN/COS; voltage 24V or 5V; polar_0 单极性 or 双极性; zero
         /// mark and speed inversion 是 or 否. All matches are exact and case-sensitive.
         /// </summary>
         public Boolean SetDrvieObjectEncoderConfiguration(SINAMICS_G120 g120_0)
@@ -2717,7 +2687,7 @@ namespace OneButtonCommissioning
             {
                 switch (ce.Name)
                 {
-                    // p408 and p425 both receive the pulse count: 1024 pulses writes 1024 to each.
+                    // p408 and p425 both receive the pulse count: 1024 pulses_0 writes 1024 to each.
                     case "p408":
                         ce.Value = pulses_0;
                         break;
@@ -2824,18 +2794,15 @@ namespace OneButtonCommissioning
         {
             bool returnvalue = true;
 
-            string physicalFilePath_0 = "C:\\Siemens Drive\\G120_Device_List_SIMOGEAR_final-20220726-v02.1.xlsx";
-            DataTable dt_simogear = null;
-
-            dt_simogear = ReadAnySheetofExcelFile(physicalFilePath_0, 1);
+            string simogearFilePath = "C:\\Siemens Drive\\G120_Device_List_SIMOGEAR_final-20220726-v02.1.xlsx";
+            DataTable dt_simogear = ReadAnySheetofExcelFile(simogearFilePath, 1);
             var findconditions = "选件代码 = '" + encoderNo + "'";
             DataRow[] foundRows_encoder = dt_simogear.Select(findconditions);
 
             if (foundRows_encoder == null || foundRows_encoder.Length == 0)
             {
                 MessageBox.Show("未查询到SIMOGEAR编码数据", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                returnvalue = false; 
-                return returnvalue;
+                return false;
             }
             else
             {
@@ -2881,7 +2848,7 @@ namespace OneButtonCommissioning
             //极性的判断
             switch (g120_0.encoderPolar)
             {
-                // This method expects the English polarity words, unlike
+                // This method expects the English polar_0 words, unlike
                 // SetDrvieObjectEncoderConfiguration.
                 case "Unipolar":
                     polar_0 = 0;
@@ -3093,8 +3060,7 @@ namespace OneButtonCommissioning
             StationUploadProvider uploadProvider = deviceItem.GetService<StationUploadProvider>();
             UploadConfigurationDelegate preUpload = new UploadConfigurationDelegate(PreUpload);
 
-            ConnectionConfiguration connectionConfiguration = null;
-            connectionConfiguration = uploadProvider.Configuration;
+            ConnectionConfiguration connectionConfiguration = uploadProvider.Configuration;
             ConfigurationMode configurationMode = connectionConfiguration.Modes.Find("PN/IE");
             ConfigurationPcInterface configurationPcInterface = configurationMode.PcInterfaces[0];
             ConfigurationSubnet configurationSubnet = configurationPcInterface.Subnets.Find(Subnet);
@@ -3178,7 +3144,7 @@ namespace OneButtonCommissioning
             public float motorTorque; //电机额定扭矩
             public float motorEfficiency; //电机效率
             public float motorInertia; //电机转动惯量
-            public float motorQuality; //电机质量
+            public float motorMass; //电机质量
 
             //编码器
             public String encoderInterface; // 编码器接口        
