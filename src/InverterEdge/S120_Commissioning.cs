@@ -117,27 +117,26 @@ namespace InverterEdge
         ///  建立Portal连接，打开项目和新建项目
         /// </summary>
 
-        public void S120OneButtonTuning(bool dr_ok, string OpenProjectpath)
+        public void S120OneButtonTuning(bool isNewProject, string OpenProjectpath)
         {
             DialogResult di;
-            bool[] ifflag = new bool[100];
-            int[] xpara = new int[100];
+            bool[] userDefinedMotor = new bool[100];
+            int[] userDefinedMotorModule = new int[100];
             string pathExcel = rootPath + "\\S120_Device_List.xlsx";    // 参数表
             DataTable myDataTable = OneButtonCommissioning.InverterEdge.ReadAnySheetofExcelFile(pathExcel, 0);
             bool ifconfigflag = true;
-            SINAMICS_Drive G120_0 = new SINAMICS_Drive(200);
+            SINAMICS_Drive s120Drive = new SINAMICS_Drive(200);
             DirectoryInfo parentPath = Directory.GetParent(Environment.CurrentDirectory);    //获取当前项目（软件安装）目录上层目录的DirectoryInfo类
             checkforFile(rootPath, parentPath.FullName);
             /* 按下“创建新项目” */
-            if (dr_ok == true)
+            if (isNewProject == true)
             {
                 // The new project is always created with the same fixed folder name, so an
                 // existing folder is moved out of the way first.
                 if (System.IO.Directory.Exists("C:/Siemens Drive/01_S120_OneButton_Config_Commissioning"))
                 {
 
-                    DateTime currentTime = new DateTime();
-                    currentTime = System.DateTime.Now;//获取系统当前时间
+                    DateTime currentTime = System.DateTime.Now;//获取系统当前时间
                     // The backup name uses the pattern Year_Month_Day_Hour_Minute_Second with no
                     // zero padding. Two runs in the same second give the same name, and
                     // Directory.Move then throws.
@@ -153,7 +152,7 @@ namespace InverterEdge
                 ifconfigflag = true;
             }
             /* 按下打开已有项目 */
-            if (dr_ok == false)
+            if (isNewProject == false)
             {
                 CreateTiaPortalProject();
                 bool ifcorrect = false;
@@ -170,7 +169,7 @@ namespace InverterEdge
                         // is kept and creation from the sheet is skipped.
                         if (device_types.Contains(MyProject.Devices[0].TypeIdentifier))
                         {
-                            G120_0.MyDrive = MyProject.Devices[0];
+                            s120Drive.MyDrive = MyProject.Devices[0];
                             ifconfigflag = false;                           //  不用重新组态
                         }
                         else
@@ -204,10 +203,10 @@ namespace InverterEdge
                     // 确认需要读取的父设备填写了没有。myDataTable.Rows[0][1]是工作表中名称为“Device Name”的那一行。数组以0为起点
 
                     /* 检测参数表第一行中是否有相应传动单元的描述符，没有的话说明参数表填写，同时跳出该excel 表的读取 */
-                    G120_0.infeedexist = true;
-                    G120_0.motormoduleNo = 0;
-                    G120_0.tm31No = 0;
-                    G120_0.deviceType = 1;   // S120设备为1，G120设备为0
+                    s120Drive.infeedexist = true;
+                    s120Drive.motormoduleNo = 0;
+                    s120Drive.tm31No = 0;
+                    s120Drive.deviceType = 1;   // S120设备为1，G120设备为0
 
                     // An empty first sheet stops the run. On a later sheet it only ends the
                     // reading.
@@ -222,13 +221,13 @@ namespace InverterEdge
                     }
 
                     /* 读取excle组态表，并创建设备 */
-                    string strConcatdeviceinfo = null;
+                    string deviceCountText = null;
 
-                    G120_0.deviceName = myDataTable.Rows[0][1].ToString();
-                    deviceInfo[devicecount - 1, 0] = G120_0.deviceName;
+                    s120Drive.deviceName = myDataTable.Rows[0][1].ToString();
+                    deviceInfo[devicecount - 1, 0] = s120Drive.deviceName;
 
-                    strConcatdeviceinfo = myDataTable.Rows[2][1].ToString();
-                    deviceInfo[devicecount - 1, 1] = strConcatdeviceinfo;
+                    deviceCountText = myDataTable.Rows[2][1].ToString();
+                    deviceInfo[devicecount - 1, 1] = deviceCountText;
 
                     // A blank device name or count ends the reading without an error.
                     if ((deviceInfo[devicecount - 1, 0] == "") || (deviceInfo[devicecount - 1, 1] == ""))
@@ -239,79 +238,79 @@ namespace InverterEdge
 
                     // The count includes the template, so "1" means no copies and N means N - 1
                     // copies are made after commissioning.
-                    G120_0.deviceNumber = Convert.ToInt32(strConcatdeviceinfo);
-                    G120_0.subNet = myDataTable.Rows[3][1].ToString();
-                    G120_0.IPAddress = myDataTable.Rows[4][1].ToString();
-                    G120_0.DriveObjectName = myDataTable.Rows[5][1].ToString();
-                    G120_0.FWVersion = myDataTable.Rows[7][1].ToString();
-                    G120_0.FWVersion = G120_0.FWVersion.Replace(" ", "");
-                    G120_0.DriveOjectMLFB = myDataTable.Rows[6][1].ToString();//控制单元MLFB
-                    G120_0.DriveOjectMLFB = G120_0.DriveOjectMLFB.Replace(" ", "");
+                    s120Drive.deviceNumber = Convert.ToInt32(deviceCountText);
+                    s120Drive.subNet = myDataTable.Rows[3][1].ToString();
+                    s120Drive.IPAddress = myDataTable.Rows[4][1].ToString();
+                    s120Drive.DriveObjectName = myDataTable.Rows[5][1].ToString();
+                    s120Drive.FWVersion = myDataTable.Rows[7][1].ToString();
+                    s120Drive.FWVersion = s120Drive.FWVersion.Replace(" ", "");
+                    s120Drive.DriveOjectMLFB = myDataTable.Rows[6][1].ToString();//控制单元MLFB
+                    s120Drive.DriveOjectMLFB = s120Drive.DriveOjectMLFB.Replace(" ", "");
 
-                    string tempMLFB = G120_0.DriveOjectMLFB + "/" + G120_0.FWVersion;
-                    G120_0.standardTelegram = Convert.ToInt32(myDataTable.Rows[8][1].ToString());
-                    G120_0.TelegramLength = myDataTable.Rows[9][1].ToString();                                              // Send/Recieve报文长度对应s120的报文说明，e.g. 16/12
+                    string modelcu = s120Drive.DriveOjectMLFB + "/" + s120Drive.FWVersion;
+                    s120Drive.standardTelegram = Convert.ToInt32(myDataTable.Rows[8][1].ToString());
+                    s120Drive.TelegramLength = myDataTable.Rows[9][1].ToString();                                              // Send/Recieve报文长度对应s120的报文说明，e.g. 16/12
 
                     // TelegramLength must hold "send/receive", for example "16/12", which gives
                     // send 16 and receive 12. With no "/", IndexOf returns -1 and Substring throws
                     // before anything is created.
-                    int intMainsendlength = Convert.ToInt16(G120_0.TelegramLength.Substring(0, G120_0.TelegramLength.IndexOf("/")));                                                         // 主报文发送长度
+                    int intMainsendlength = Convert.ToInt16(s120Drive.TelegramLength.Substring(0, s120Drive.TelegramLength.IndexOf("/")));                                                         // 主报文发送长度
                     // The receive part is everything after the first "/". For "16/12" the start is
                     // 3 and the length is 5 - 2 - 1 = 2, giving "12".
-                    int intMainrecievelength = Convert.ToInt16(G120_0.TelegramLength.Substring(G120_0.TelegramLength.IndexOf("/") + 1, G120_0.TelegramLength.Length - G120_0.TelegramLength.IndexOf("/") - 1)); // 主报文接收长度
+                    int intMainrecievelength = Convert.ToInt16(s120Drive.TelegramLength.Substring(s120Drive.TelegramLength.IndexOf("/") + 1, s120Drive.TelegramLength.Length - s120Drive.TelegramLength.IndexOf("/") - 1)); // 主报文接收长度
 
                     /* 创建组态对象 */
-                    if ((!((G120_0.DriveOjectMLFB == " ") || (G120_0.DriveOjectMLFB == ""))) && (G120_0.DriveOjectMLFB.Length > 1))
+                    if ((!((s120Drive.DriveOjectMLFB == " ") || (s120Drive.DriveOjectMLFB == ""))) && (s120Drive.DriveOjectMLFB.Length > 1))
                     {
 
-                        G120_0.MyDrive = CreateNewDevice(G120_0.deviceType, tempMLFB, G120_0.PMMLFB, G120_0.deviceName);
-                        if (G120_0.MyDrive == null) return;                                                                  // 控制单元无法创建，已提示原因
-                        G120_0.MyDrive.Items[0].Name = G120_0.DriveObjectName;
-                        subnet = CreateDriveDeviceNetworkAtrribute(G120_0.MyDrive, G120_0.IPAddress, G120_0.subNet);// 为设备项目创建IP以及子网属性
-                        G120_0.driveobjectNo = 0;                                                                                                // 在S120中，Infeed和Motormodule的传动对象编号不同
-                        CreateMainTelegram(G120_0.MyDrive, G120_0.standardTelegram, intMainsendlength, intMainrecievelength, G120_0.deviceType, G120_0.driveobjectNo); // 在S120中，新建MotorModule后必须创建报文
-                        if (G120_0.standardTelegram == 999)
+                        s120Drive.MyDrive = CreateNewDevice(s120Drive.deviceType, modelcu, s120Drive.PMMLFB, s120Drive.deviceName);
+                        if (s120Drive.MyDrive == null) return;                                                                  // 控制单元无法创建，已提示原因
+                        s120Drive.MyDrive.Items[0].Name = s120Drive.DriveObjectName;
+                        subnet = CreateDriveDeviceNetworkAtrribute(s120Drive.MyDrive, s120Drive.IPAddress, s120Drive.subNet);// 为设备项目创建IP以及子网属性
+                        s120Drive.driveobjectNo = 0;                                                                                                // 在S120中，Infeed和Motormodule的传动对象编号不同
+                        CreateMainTelegram(s120Drive.MyDrive, s120Drive.standardTelegram, intMainsendlength, intMainrecievelength, s120Drive.deviceType, s120Drive.driveobjectNo); // 在S120中，新建MotorModule后必须创建报文
+                        if (s120Drive.standardTelegram == 999)
                         {
-                            CreateMainTelegram(G120_0.MyDrive, 999, intMainsendlength, intMainrecievelength, G120_0.deviceType, G120_0.driveobjectNo); // 主报文在S120中会主动计算，而不会依据正确的报文计算，因此主动插入
+                            CreateMainTelegram(s120Drive.MyDrive, 999, intMainsendlength, intMainrecievelength, s120Drive.deviceType, s120Drive.driveobjectNo); // 主报文在S120中会主动计算，而不会依据正确的报文计算，因此主动插入
                         }
                          /* 创建　整流单元 */
-                        G120_0.DriveObjectName = myDataTable.Rows[0][3].ToString();
-                        G120_0.DriveOjectMLFB = myDataTable.Rows[1][3].ToString(); // S120 控制单元
-                        G120_0.DriveOjectMLFB = G120_0.DriveOjectMLFB.Replace(" ", ""); // S120更改订货号
+                        s120Drive.DriveObjectName = myDataTable.Rows[0][3].ToString();
+                        s120Drive.DriveOjectMLFB = myDataTable.Rows[1][3].ToString(); // S120 控制单元
+                        s120Drive.DriveOjectMLFB = s120Drive.DriveOjectMLFB.Replace(" ", ""); // S120更改订货号
                         // When the first '7' in the order number sits at index 4, it is replaced
                         // by '3'. Example: "ABCD7EF" becomes "ABCD3EF". A '7' that appears earlier
                         // in the string blocks the swap.
-                        if (G120_0.DriveOjectMLFB.IndexOf("7") == 4) G120_0.DriveOjectMLFB = G120_0.DriveOjectMLFB.Substring(0, 4) + "3" + G120_0.DriveOjectMLFB.Substring(5, G120_0.DriveOjectMLFB.Length - 5);
+                        if (s120Drive.DriveOjectMLFB.IndexOf("7") == 4) s120Drive.DriveOjectMLFB = s120Drive.DriveOjectMLFB.Substring(0, 4) + "3" + s120Drive.DriveOjectMLFB.Substring(5, s120Drive.DriveOjectMLFB.Length - 5);
                         /* 描述符不为空，进入S120创建部分 */
-                        if ((!((G120_0.DriveOjectMLFB == " ") || (G120_0.DriveOjectMLFB == ""))) && (G120_0.DriveOjectMLFB.Length > 1))
+                        if ((!((s120Drive.DriveOjectMLFB == " ") || (s120Drive.DriveOjectMLFB == ""))) && (s120Drive.DriveOjectMLFB.Length > 1))
                         {
-                            G120_0.standardTelegram = Convert.ToInt32(myDataTable.Rows[3][3].ToString());
-                            G120_0.TelegramLength = myDataTable.Rows[4][3].ToString();
-                            intMainsendlength = Convert.ToInt16(G120_0.TelegramLength.Substring(0, G120_0.TelegramLength.IndexOf("/")));                          //主报文发送长度
-                            intMainrecievelength = Convert.ToInt16(G120_0.TelegramLength.Substring(G120_0.TelegramLength.IndexOf("/") + 1, G120_0.TelegramLength.Length - G120_0.TelegramLength.IndexOf("/") - 1));
-                            G120_0.driveobjectNo = 1;                                   // 索引0为设备本体，1为传动对象1
+                            s120Drive.standardTelegram = Convert.ToInt32(myDataTable.Rows[3][3].ToString());
+                            s120Drive.TelegramLength = myDataTable.Rows[4][3].ToString();
+                            intMainsendlength = Convert.ToInt16(s120Drive.TelegramLength.Substring(0, s120Drive.TelegramLength.IndexOf("/")));                          //主报文发送长度
+                            intMainrecievelength = Convert.ToInt16(s120Drive.TelegramLength.Substring(s120Drive.TelegramLength.IndexOf("/") + 1, s120Drive.TelegramLength.Length - s120Drive.TelegramLength.IndexOf("/") - 1));
+                            s120Drive.driveobjectNo = 1;                                   // 索引0为设备本体，1为传动对象1
                             try
                             {
                                 // A failure only shows a message. Items[1] below then points at
                                 // whatever sits at index 1.
-                                G120_0.MyDrive.PlugNew("OrderNumber:" + G120_0.DriveOjectMLFB, "LineModule", 65535);
+                                s120Drive.MyDrive.PlugNew("OrderNumber:" + s120Drive.DriveOjectMLFB, "LineModule", 65535);
                             }
                             catch (Exception exception)
                             {
                                 System.Windows.Forms.MessageBox.Show($"无法创建整流单元的原因：" + exception.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             }
-                            G120_0.MyDrive.Items[1].Name = G120_0.DriveObjectName;
-                            G120_0.driveobjectNo = 1;
-                            CreateMainTelegram(G120_0.MyDrive, G120_0.standardTelegram, intMainsendlength, intMainrecievelength, G120_0.deviceType, G120_0.driveobjectNo);// 新建Infeed后必须创建报文
-                            if (G120_0.standardTelegram == 999)                                   //设置西门子自定义报文需要插入主报文
+                            s120Drive.MyDrive.Items[1].Name = s120Drive.DriveObjectName;
+                            s120Drive.driveobjectNo = 1;
+                            CreateMainTelegram(s120Drive.MyDrive, s120Drive.standardTelegram, intMainsendlength, intMainrecievelength, s120Drive.deviceType, s120Drive.driveobjectNo);// 新建Infeed后必须创建报文
+                            if (s120Drive.standardTelegram == 999)                                   //设置西门子自定义报文需要插入主报文
                             {
-                                CreateMainTelegram(G120_0.MyDrive, 999, intMainsendlength, intMainrecievelength, G120_0.deviceType, G120_0.driveobjectNo); // 主报文在S120中会主动计算，而不会依据正确的报文计算，因此主动插入
+                                CreateMainTelegram(s120Drive.MyDrive, 999, intMainsendlength, intMainrecievelength, s120Drive.deviceType, s120Drive.driveobjectNo); // 主报文在S120中会主动计算，而不会依据正确的报文计算，因此主动插入
                             }
                         }
                         else
                         {
-                            G120_0.infeedexist = false;
-                            G120_0.driveobjectNo = 0;
+                            s120Drive.infeedexist = false;
+                            s120Drive.driveobjectNo = 0;
                         }
 
 
@@ -321,19 +320,19 @@ namespace InverterEdge
                             // Motor module n uses sheet column 2 * (n + 1) + 1. Module 1 reads
                             // column index 5, module 2 index 7, module 6 index 15. Row 1 of that
                             // column holds the order number, and a blank cell ends the scan.
-                            G120_0.DriveOjectMLFB = myDataTable.Rows[1][2 * (motormodulecount + 1) + 1].ToString();
-                            G120_0.DriveOjectMLFB = G120_0.DriveOjectMLFB.Replace(" ", "");
+                            s120Drive.DriveOjectMLFB = myDataTable.Rows[1][2 * (motormodulecount + 1) + 1].ToString();
+                            s120Drive.DriveOjectMLFB = s120Drive.DriveOjectMLFB.Replace(" ", "");
                             // Same swap as for the line module, applied to every motor module
                             // order number before it is plugged.
-                            if (G120_0.DriveOjectMLFB.IndexOf("7") == 4) G120_0.DriveOjectMLFB = G120_0.DriveOjectMLFB.Substring(0, 4) + "3" + G120_0.DriveOjectMLFB.Substring(5, G120_0.DriveOjectMLFB.Length - 5);
-                            if ((G120_0.DriveOjectMLFB == " ") || (G120_0.DriveOjectMLFB == "") || G120_0.DriveOjectMLFB.Length <= 1)   //判断当前电机模块栏是否是空的
+                            if (s120Drive.DriveOjectMLFB.IndexOf("7") == 4) s120Drive.DriveOjectMLFB = s120Drive.DriveOjectMLFB.Substring(0, 4) + "3" + s120Drive.DriveOjectMLFB.Substring(5, s120Drive.DriveOjectMLFB.Length - 5);
+                            if ((s120Drive.DriveOjectMLFB == " ") || (s120Drive.DriveOjectMLFB == "") || s120Drive.DriveOjectMLFB.Length <= 1)   //判断当前电机模块栏是否是空的
                             {
                                 break;
                             }
                             /* 插入逆变模块 */
                             try
                             {
-                                G120_0.MyDrive.PlugNew("OrderNumber:" + G120_0.DriveOjectMLFB, "MotorModule_0" + Convert.ToString(motormodulecount), 65535);
+                                s120Drive.MyDrive.PlugNew("OrderNumber:" + s120Drive.DriveOjectMLFB, "MotorModule_0" + Convert.ToString(motormodulecount), 65535);
 
                             }
                             catch (Exception exception)
@@ -341,7 +340,7 @@ namespace InverterEdge
                                 System.Windows.Forms.MessageBox.Show("无法创建逆变单元" + Convert.ToString(motormodulecount) + "的原因：" + exception.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             }
                             /* 检测此逆变模块是否是双轴工作模式，如果是，那就要插入双电机和双编码器 */
-                            string channelMLFB = G120_0.DriveOjectMLFB.Substring(8, 1);
+                            string channelMLFB = s120Drive.DriveOjectMLFB.Substring(8, 1);
                             int channelfornumber = Convert.ToInt16(channelMLFB);
                             for (int number_count = 1; number_count <= channelfornumber; number_count++)
                             {
@@ -354,49 +353,46 @@ namespace InverterEdge
                                     // 6 counts columns, so a double module uses two of the six.
                                     motormodulecount++;
                                 }
-                                G120_0.motormoduleNo = G120_0.motormoduleNo + 1;
+                                s120Drive.motormoduleNo = s120Drive.motormoduleNo + 1;
                                 /* 获取传动对象相关参数以及新建传动自动化对象 */
-                                G120_0.DriveObjectName = myDataTable.Rows[0][2 * (motormodulecount + 1) + 1].ToString();
-                                G120_0.driveobjectType = myDataTable.Rows[2][2 * (motormodulecount + 1) + 1].ToString();
-                                G120_0.motorMLFB = myDataTable.Rows[3][2 * (motormodulecount + 1) + 1].ToString();//电机描述符
+                                s120Drive.DriveObjectName = myDataTable.Rows[0][2 * (motormodulecount + 1) + 1].ToString();
+                                s120Drive.driveobjectType = myDataTable.Rows[2][2 * (motormodulecount + 1) + 1].ToString();
+                                s120Drive.motorMLFB = myDataTable.Rows[3][2 * (motormodulecount + 1) + 1].ToString();//电机描述符
                                 string strFeedbackMLFB = myDataTable.Rows[4][2 * (motormodulecount + 1) + 1].ToString();           // 编码器订货号代码
-                                G120_0.encoderMLFB = EncoderMLFBTransfer(strFeedbackMLFB);                                         // 编码器订货号转换
-                                G120_0.standardTelegram = Convert.ToInt32(myDataTable.Rows[5][2 * (motormodulecount + 1) + 1].ToString());
-                                G120_0.TelegramLength = myDataTable.Rows[6][2 * (motormodulecount + 1) + 1].ToString();
-                                intMainsendlength = Convert.ToInt16(G120_0.TelegramLength.Substring(0, G120_0.TelegramLength.IndexOf("/")));
-                                intMainrecievelength = Convert.ToInt16(G120_0.TelegramLength.Substring(G120_0.TelegramLength.IndexOf("/") + 1, G120_0.TelegramLength.Length - G120_0.TelegramLength.IndexOf("/") - 1));
+                                s120Drive.encoderMLFB = EncoderMLFBTransfer(strFeedbackMLFB);                                         // 编码器订货号转换
+                                s120Drive.standardTelegram = Convert.ToInt32(myDataTable.Rows[5][2 * (motormodulecount + 1) + 1].ToString());
+                                s120Drive.TelegramLength = myDataTable.Rows[6][2 * (motormodulecount + 1) + 1].ToString();
+                                intMainsendlength = Convert.ToInt16(s120Drive.TelegramLength.Substring(0, s120Drive.TelegramLength.IndexOf("/")));
+                                intMainrecievelength = Convert.ToInt16(s120Drive.TelegramLength.Substring(s120Drive.TelegramLength.IndexOf("/") + 1, s120Drive.TelegramLength.Length - s120Drive.TelegramLength.IndexOf("/") - 1));
                                 /* 创建传动对象,主报文 */
-                                G120_0.driveobjectNo = G120_0.driveobjectNo + 1;
-                                G120_0.MyDrive.Items[G120_0.driveobjectNo].Name = G120_0.DriveObjectName;
-                                int helpTemp = G120_0.MyDrive.Items[G120_0.driveobjectNo].Items.Count;
+                                s120Drive.driveobjectNo = s120Drive.driveobjectNo + 1;
+                                s120Drive.MyDrive.Items[s120Drive.driveobjectNo].Name = s120Drive.DriveObjectName;
                                 /* 驱动对象类型转换 */
-                                if (G120_0.driveobjectType == "Vector")
+                                if (s120Drive.driveobjectType == "Vector")
                                 {
-                                    G120_0.Ischangedriveobjecttype = ChangeDriveObjectTypetoVector(G120_0.MyDrive, G120_0.deviceType, G120_0.driveobjectNo);                                  //根据参数表转换传动对象的类型
-                                    if (!G120_0.Ischangedriveobjecttype)
+                                    s120Drive.Ischangedriveobjecttype = ChangeDriveObjectTypetoVector(s120Drive.MyDrive, s120Drive.deviceType, s120Drive.driveobjectNo);                                  //根据参数表转换传动对象的类型
+                                    if (!s120Drive.Ischangedriveobjecttype)
                                     {
                                         MessageBox.Show("逆变器控制类型输入错误，请修改控制类型并重新开始开始一键调试。", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                                         return;
                                     }
                                 }
                                 /* 电机MLFB */
-                                helpTemp = G120_0.MyDrive.Items[G120_0.driveobjectNo].Items.Count;
-                                CreateMainTelegram(G120_0.MyDrive, G120_0.standardTelegram, intMainsendlength, intMainrecievelength, G120_0.deviceType, G120_0.driveobjectNo);                 //传动对象创建后就要创建主报文 
-                                if (G120_0.standardTelegram == 999)                //设置西门子自定义报文需要插入主报文
+                                CreateMainTelegram(s120Drive.MyDrive, s120Drive.standardTelegram, intMainsendlength, intMainrecievelength, s120Drive.deviceType, s120Drive.driveobjectNo);                 //传动对象创建后就要创建主报文 
+                                if (s120Drive.standardTelegram == 999)                //设置西门子自定义报文需要插入主报文
                                 {
-                                    CreateMainTelegram(G120_0.MyDrive, 999, intMainsendlength, intMainrecievelength, G120_0.deviceType, G120_0.driveobjectNo);             // 主报文在S120中会主动计算，而不会依据正确的报文计算，因此主动插入
+                                    CreateMainTelegram(s120Drive.MyDrive, 999, intMainsendlength, intMainrecievelength, s120Drive.deviceType, s120Drive.driveobjectNo);             // 主报文在S120中会主动计算，而不会依据正确的报文计算，因此主动插入
                                 }
-                                helpTemp = G120_0.MyDrive.Items[G120_0.driveobjectNo].Items.Count;
                                 /* 创建电机模块 */
                                 String strCTRLMODULE = myDataTable.Rows[18][2 * (motormodulecount + 1) + 1].ToString();
                                 // Any non-empty motor order number takes the catalogue path. Only
                                 // an empty cell falls through to the user-defined motor code in
                                 // row 18.
-                                if ((G120_0.motorMLFB != "") && ((G120_0.motorMLFB != " ") || (G120_0.motorMLFB.Length > 1)))      //最小长度可能是2位
+                                if ((s120Drive.motorMLFB != "") && ((s120Drive.motorMLFB != " ") || (s120Drive.motorMLFB.Length > 1)))      //最小长度可能是2位
                                 {
                                     try
                                     {
-                                        G120_0.MyDrive.Items[G120_0.driveobjectNo].PlugNew("OrderNumber:" + G120_0.motorMLFB, "Motor_01", 65535);
+                                        s120Drive.MyDrive.Items[s120Drive.driveobjectNo].PlugNew("OrderNumber:" + s120Drive.motorMLFB, "Motor_01", 65535);
                                     }
                                     catch (Exception exception)
                                     {
@@ -405,37 +401,36 @@ namespace InverterEdge
                                 }
                                 else if (myDataTable.Rows[18][2 * (motormodulecount + 1) + 1].ToString() != null)
                                 {
-                                    G120_0.motorMLFB = UserDefinedMotorMLFB(myDataTable.Rows[18][2 * (motormodulecount + 1) + 1].ToString());
+                                    s120Drive.motorMLFB = UserDefinedMotorMLFB(myDataTable.Rows[18][2 * (motormodulecount + 1) + 1].ToString());
                                     // Both arrays are keyed by Items index. They remember which
                                     // drive objects got a user-defined motor and which sheet
                                     // column holds their rated data, so the online phase can write
                                     // that data later.
-                                    ifflag[G120_0.driveobjectNo] = true;
-                                    xpara[G120_0.driveobjectNo] = motormodulecount;
+                                    userDefinedMotor[s120Drive.driveobjectNo] = true;
+                                    userDefinedMotorModule[s120Drive.driveobjectNo] = motormodulecount;
 
                                     try
                                     {
-                                        G120_0.MyDrive.Items[G120_0.driveobjectNo].PlugNew("OrderNumber:" + G120_0.motorMLFB, "Motor_01", 65535);
+                                        s120Drive.MyDrive.Items[s120Drive.driveobjectNo].PlugNew("OrderNumber:" + s120Drive.motorMLFB, "Motor_01", 65535);
                                     }
                                     catch (Exception exception)
                                     {
                                         MessageBox.Show("无法创建逆变单元" + Convert.ToString(motormodulecount) + "电机的原因：" + exception.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                                     }
                                 }
-                                helpTemp = G120_0.MyDrive.Items[G120_0.driveobjectNo].Items.Count;
                                 /* 创建编码器模块 */
 
                                 // 双轴模块的格子数比单轴模块少一个
-                                int co = 4;
+                                int encoderSlotLimit = 4;
                                 if (channelfornumber == 2)
-                                    co = 3;
+                                    encoderSlotLimit = 3;
                                 // An encoder code that the lookup does not know gives null, and no
                                 // encoder is plugged.
-                                if ((G120_0.MyDrive.Items[G120_0.driveobjectNo].Items.Count <= co) && (G120_0.encoderMLFB != null) && ((G120_0.encoderMLFB != " ") || (G120_0.encoderMLFB.Length > 1)))
+                                if ((s120Drive.MyDrive.Items[s120Drive.driveobjectNo].Items.Count <= encoderSlotLimit) && (s120Drive.encoderMLFB != null) && ((s120Drive.encoderMLFB != " ") || (s120Drive.encoderMLFB.Length > 1)))
                                 {
                                     try
                                     {
-                                        G120_0.MyDrive.Items[G120_0.driveobjectNo].PlugNew("OrderNumber:" + G120_0.encoderMLFB, "Encoder_01", 65535);
+                                        s120Drive.MyDrive.Items[s120Drive.driveobjectNo].PlugNew("OrderNumber:" + s120Drive.encoderMLFB, "Encoder_01", 65535);
                                     }
                                     catch (Exception exception)
                                     {
@@ -446,12 +441,12 @@ namespace InverterEdge
                         }
 
                         /* TM31 */
-                        G120_0.DriveOjectMLFB = myDataTable.Rows[10][1].ToString(); // 功能模块
-                        G120_0.tm31No = Convert.ToInt32(myDataTable.Rows[11][1].ToString());
-                        for (int TMcount = 0; TMcount < G120_0.tm31No; TMcount++)
+                        s120Drive.DriveOjectMLFB = myDataTable.Rows[10][1].ToString(); // 功能模块
+                        s120Drive.tm31No = Convert.ToInt32(myDataTable.Rows[11][1].ToString());
+                        for (int TMcount = 0; TMcount < s120Drive.tm31No; TMcount++)
                         {
-                            G120_0.DriveOjectMLFB = G120_0.DriveOjectMLFB.Replace(" ", "");
-                            if ((G120_0.DriveOjectMLFB == " ") || (G120_0.DriveOjectMLFB == "") || G120_0.DriveOjectMLFB.Length <= 1)
+                            s120Drive.DriveOjectMLFB = s120Drive.DriveOjectMLFB.Replace(" ", "");
+                            if ((s120Drive.DriveOjectMLFB == " ") || (s120Drive.DriveOjectMLFB == "") || s120Drive.DriveOjectMLFB.Length <= 1)
                             {
                                 break;
                             }
@@ -462,10 +457,10 @@ namespace InverterEdge
                                     // TM31 k takes its name from row (k * 15) + 3, so TM31 1 uses
                                     // row 18 and TM31 2 uses row 33. All TM31s share the single
                                     // order number in row 10.
-                                    G120_0.DriveObjectName = myDataTable.Rows[(TMcount + 1) * 15 + 3][1].ToString();                                                                 // 具体间距需要根据S120 Device Excel List判断
-                                    G120_0.driveobjectNo += 1;
-                                    G120_0.MyDrive.PlugNew("OrderNumber:" + G120_0.DriveOjectMLFB, "TM31_0" + Convert.ToString(TMcount + 1), 65535);
-                                    G120_0.MyDrive.Items[G120_0.driveobjectNo].Name = G120_0.DriveObjectName;
+                                    s120Drive.DriveObjectName = myDataTable.Rows[(TMcount + 1) * 15 + 3][1].ToString();                                                                 // 具体间距需要根据S120 Device Excel List判断
+                                    s120Drive.driveobjectNo += 1;
+                                    s120Drive.MyDrive.PlugNew("OrderNumber:" + s120Drive.DriveOjectMLFB, "TM31_0" + Convert.ToString(TMcount + 1), 65535);
+                                    s120Drive.MyDrive.Items[s120Drive.driveobjectNo].Name = s120Drive.DriveObjectName;
                                 }
                                 catch (Exception exception)
                                 {
@@ -475,83 +470,83 @@ namespace InverterEdge
                             }
                         }
                         /* 写入Infeed模块参数 */
-                        if (G120_0.infeedexist)
+                        if (s120Drive.infeedexist)
                         {
-                            G120_0.driveobjectNo = 1;                      // 传动对象索引的1是整流单元
+                            s120Drive.driveobjectNo = 1;                      // 传动对象索引的1是整流单元
                             for (int inPara_count = 0; inPara_count < 200; inPara_count++)  // 数组200，最大行数250
                             {
                                 // Line module parameters come from columns 2 and 3, starting at
                                 // row 18. A name of one character or fewer counts as blank and
                                 // ends the list.
-                                G120_0.parameterName[inPara_count] = myDataTable.Rows[inPara_count + 18][2].ToString();
-                                G120_0.parameterName[inPara_count] = G120_0.parameterName[inPara_count].Trim();
-                                if ((G120_0.parameterName[inPara_count] == "") || (G120_0.parameterName[inPara_count] == " ") || G120_0.parameterName[inPara_count].Length <= 1)
+                                s120Drive.parameterName[inPara_count] = myDataTable.Rows[inPara_count + 18][2].ToString();
+                                s120Drive.parameterName[inPara_count] = s120Drive.parameterName[inPara_count].Trim();
+                                if ((s120Drive.parameterName[inPara_count] == "") || (s120Drive.parameterName[inPara_count] == " ") || s120Drive.parameterName[inPara_count].Length <= 1)
                                 {
                                     // The blank name that ends the loop stays in the array. It is
                                     // what stops WriteOfflineDriveObjectParameter, so entries left
                                     // over from an earlier, longer list are never written.
                                     break;
                                 }
-                                G120_0.parameterValue[inPara_count] = myDataTable.Rows[inPara_count + 18][3].ToString();
-                                G120_0.parameterValue[inPara_count] = G120_0.parameterValue[inPara_count].Trim();
+                                s120Drive.parameterValue[inPara_count] = myDataTable.Rows[inPara_count + 18][3].ToString();
+                                s120Drive.parameterValue[inPara_count] = s120Drive.parameterValue[inPara_count].Trim();
                             }
-                            WriteOfflineDriveObjectParameter(G120_0.MyDrive, G120_0.parameterName, G120_0.parameterValue, G120_0.deviceType, G120_0.driveobjectNo);//设置动态辨识前的动力单元参数也在这里设
+                            WriteOfflineDriveObjectParameter(s120Drive.MyDrive, s120Drive.parameterName, s120Drive.parameterValue, s120Drive.deviceType, s120Drive.driveobjectNo);//设置动态辨识前的动力单元参数也在这里设
                         }
                         else
                         {
-                            G120_0.driveobjectNo = 0;
+                            s120Drive.driveobjectNo = 0;
                         }
 
 
                         /* 写Motormodule模块参数，从索引1开始 */
-                        for (int mmopara_count = 1; mmopara_count <= G120_0.motormoduleNo; mmopara_count++)
+                        for (int mmopara_count = 1; mmopara_count <= s120Drive.motormoduleNo; mmopara_count++)
                         {
                             // The start index is 1 with a line module and 0 without one. This
                             // continues the numbering used when the axes were created.
-                            G120_0.driveobjectNo = G120_0.driveobjectNo + 1;
+                            s120Drive.driveobjectNo = s120Drive.driveobjectNo + 1;
                             // Slot 0 is fixed to p10 = 0 for every motor module. The sheet entries
                             // follow from slot 1, and their names come from column 2 * (n + 1).
                             // Example: module 1 uses columns 4 and 5 from row 26.
-                            G120_0.parameterName[0] = "p10";                           // 初始设定写入参数p10=0
-                            G120_0.parameterValue[0] = "0";
+                            s120Drive.parameterName[0] = "p10";                           // 初始设定写入参数p10=0
+                            s120Drive.parameterValue[0] = "0";
                             for (int mmpara_count = 1; mmpara_count < 200; mmpara_count++)   // 数组200，最大行数250
                             {
 
-                                G120_0.parameterName[mmpara_count] = myDataTable.Rows[mmpara_count + 25][2 * (mmopara_count + 1)].ToString();
-                                G120_0.parameterName[mmpara_count] = G120_0.parameterName[mmpara_count].Trim();
-                                if ((G120_0.parameterName[mmpara_count] == "") || (G120_0.parameterName[mmpara_count] == " ") || G120_0.parameterName[mmpara_count].Length <= 1)
+                                s120Drive.parameterName[mmpara_count] = myDataTable.Rows[mmpara_count + 25][2 * (mmopara_count + 1)].ToString();
+                                s120Drive.parameterName[mmpara_count] = s120Drive.parameterName[mmpara_count].Trim();
+                                if ((s120Drive.parameterName[mmpara_count] == "") || (s120Drive.parameterName[mmpara_count] == " ") || s120Drive.parameterName[mmpara_count].Length <= 1)
                                 {
                                     break;
                                 }
-                                G120_0.parameterValue[mmpara_count] = myDataTable.Rows[mmpara_count + 25][2 * (mmopara_count + 1) + 1].ToString();
-                                G120_0.parameterValue[mmpara_count] = G120_0.parameterValue[mmpara_count].Trim();
+                                s120Drive.parameterValue[mmpara_count] = myDataTable.Rows[mmpara_count + 25][2 * (mmopara_count + 1) + 1].ToString();
+                                s120Drive.parameterValue[mmpara_count] = s120Drive.parameterValue[mmpara_count].Trim();
                             }
-                            WriteOfflineDriveObjectParameter(G120_0.MyDrive, G120_0.parameterName, G120_0.parameterValue, G120_0.deviceType, G120_0.driveobjectNo);              //设置动态辨识前的动力单元参数也
+                            WriteOfflineDriveObjectParameter(s120Drive.MyDrive, s120Drive.parameterName, s120Drive.parameterValue, s120Drive.deviceType, s120Drive.driveobjectNo);              //设置动态辨识前的动力单元参数也
                         }
 
                         /* 写TM31模块参数 */
-                        for (int tmpara_count = 1; tmpara_count <= G120_0.tm31No; tmpara_count++)
+                        for (int tmpara_count = 1; tmpara_count <= s120Drive.tm31No; tmpara_count++)
                         {
                             // TM31 objects follow the motor modules, so the index carries on from
                             // the last motor module.
-                            G120_0.driveobjectNo = G120_0.driveobjectNo + 1;
+                            s120Drive.driveobjectNo = s120Drive.driveobjectNo + 1;
                             for (int para_count = 0; para_count < 200; para_count++)  // 数组200，最大行数250
                             {
                                 // TM31 k reads parameter names from column 0 and values from
                                 // column 1, starting at row 15 * k + 4. Example: TM31 1 starts at
                                 // row 19 and TM31 2 at row 34. Reading stops at the first blank
                                 // name.
-                                G120_0.parameterName[para_count] = myDataTable.Rows[(15 * tmpara_count) + 4 + para_count][0].ToString();
-                                G120_0.parameterName[para_count] = G120_0.parameterName[para_count].Trim();
-                                if ((G120_0.parameterName[para_count] == "") || (G120_0.parameterName[para_count] == " ") || G120_0.parameterName[para_count].Length <= 1)
+                                s120Drive.parameterName[para_count] = myDataTable.Rows[(15 * tmpara_count) + 4 + para_count][0].ToString();
+                                s120Drive.parameterName[para_count] = s120Drive.parameterName[para_count].Trim();
+                                if ((s120Drive.parameterName[para_count] == "") || (s120Drive.parameterName[para_count] == " ") || s120Drive.parameterName[para_count].Length <= 1)
                                 {
                                     break;
                                 }
-                                G120_0.parameterValue[para_count] = myDataTable.Rows[(15 * tmpara_count) + 4 + para_count][1].ToString();
-                                G120_0.parameterValue[para_count] = G120_0.parameterValue[para_count].Trim();
+                                s120Drive.parameterValue[para_count] = myDataTable.Rows[(15 * tmpara_count) + 4 + para_count][1].ToString();
+                                s120Drive.parameterValue[para_count] = s120Drive.parameterValue[para_count].Trim();
 
                             }
-                            WriteOfflineDriveObjectParameter(G120_0.MyDrive, G120_0.parameterName, G120_0.parameterValue, G120_0.deviceType, G120_0.driveobjectNo);
+                            WriteOfflineDriveObjectParameter(s120Drive.MyDrive, s120Drive.parameterName, s120Drive.parameterValue, s120Drive.deviceType, s120Drive.driveobjectNo);
                         }
                     }
                 }
@@ -560,40 +555,37 @@ namespace InverterEdge
             // 项目中已经有设备了，获取设备的基本信息
             else
             {
-                // Convert.ToInt32 of a null string returns 0, so an opened project starts with no
-                // copy count.
-                string allBm = null;
-
+                // An opened project starts with no copy count.
                 /* 获取设备IP地址 */
-                G120_0.deviceNumber = Convert.ToInt32(allBm);
-                G120_0.IPAddress = GetDriveDeviceIPAddress(G120_0.MyDrive);
-                subnet = GetDriveDeviceSubnet(G120_0.MyDrive);
-                G120_0.subNet = strGetDriveDeviceSubnet(G120_0.MyDrive);
+                s120Drive.deviceNumber = 0;
+                s120Drive.IPAddress = GetDriveDeviceIPAddress(s120Drive.MyDrive);
+                subnet = GetDriveDeviceSubnet(s120Drive.MyDrive);
+                s120Drive.subNet = strGetDriveDeviceSubnet(s120Drive.MyDrive);
             }
 
             /* 下载S120设备 */
             foreach (Device deviceAll in MyProject.Devices)
             {
-                G120_0.MyDrive = deviceAll;
+                s120Drive.MyDrive = deviceAll;
                 // Every device in the project is offered for download, including copies that
                 // already exist.
-                di = MessageBox.Show("请确认是否下载设备" + ((G120_0.MyDrive.Items[0].Items[0]).Name).ToString(), "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                di = MessageBox.Show("请确认是否下载设备" + ((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString(), "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                 if (di == DialogResult.OK)
                 {
-                    G120_0.IPAddress = GetDriveDeviceIPAddress(G120_0.MyDrive);
-                    subnet = GetDriveDeviceSubnet(G120_0.MyDrive);
-                    G120_0.subNet = strGetDriveDeviceSubnet(G120_0.MyDrive);
+                    s120Drive.IPAddress = GetDriveDeviceIPAddress(s120Drive.MyDrive);
+                    subnet = GetDriveDeviceSubnet(s120Drive.MyDrive);
+                    s120Drive.subNet = strGetDriveDeviceSubnet(s120Drive.MyDrive);
 
                     // p864 is set in the offline project here, so it must run before the download
                     // that follows, or the link would not reach the drive.
-                    bool CheckIfMotorModuleexsiteMark = CheckParameterforMotorModule(G120_0.MyDrive);
-                    DialogResult dialogresult = MessageBox.Show("在下载" + ((G120_0.MyDrive.Items[0].Items[0]).Name).ToString() + "前，请先给需要下载的 S120 设备手动分配 IP 地址，并与配置文件一致。再根据实际的 Drive-CLiQ 拓扑结构调整配置的拓扑");
+                    bool CheckIfMotorModuleexsiteMark = CheckParameterforMotorModule(s120Drive.MyDrive);
+                    DialogResult dialogresult = MessageBox.Show("在下载" + ((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString() + "前，请先给需要下载的 S120 设备手动分配 IP 地址，并与配置文件一致。再根据实际的 Drive-CLiQ 拓扑结构调整配置的拓扑");
 
 
-                    DownloadDriveDevice(G120_0.MyDrive, G120_0.IPAddress, G120_0.subNet);
+                    DownloadDriveDevice(s120Drive.MyDrive, s120Drive.IPAddress, s120Drive.subNet);
 
                     /* 在线检查自动化成功与否 */
-                    OnlineDriveDevice(G120_0.MyDrive);
+                    OnlineDriveDevice(s120Drive.MyDrive);
                     int commondriveobject = 1;
                     int devicenumber;
                     if (CheckIfMotorModuleexsiteMark)
@@ -602,23 +594,23 @@ namespace InverterEdge
                         // A result of true means faults are still present after the reset. The
                         // message is shown, but the run still goes on to line module
                         // identification.
-                        bool Infeedfaultreset = CheckDriveObjectFault(G120_0.MyDrive, 1);
+                        bool Infeedfaultreset = CheckDriveObjectFault(s120Drive.MyDrive, 1);
                         if (Infeedfaultreset)
                         {
-                            MessageBox.Show("由于当前" + ((G120_0.MyDrive.Items[1].Name).ToString()) + "的故障无法复位,程序将退出调试过程，请仔细检查故障原因并处理");
+                            MessageBox.Show("由于当前" + ((s120Drive.MyDrive.Items[1].Name).ToString()) + "的故障无法复位,程序将退出调试过程，请仔细检查故障原因并处理");
                         }
 
                         /* 整流单元辨识 */
                         OnlineDriveObject multiDriveObject = deviceAll.Items[1].GetService<Siemens.Engineering.MC.Drives.OnlineDriveObjectContainer>().OnlineDriveObjects[0];
-                        DriveParameter p107value = multiDriveObject.Parameters.Find("r107");
+                        DriveParameter r107 = multiDriveObject.Parameters.Find("r107");
                         // Only r107 = 10 on Items[1] offers line module identification.
-                        if (((p107value.Value).ToString()) == "10")
+                        if (((r107.Value).ToString()) == "10")
                         {
                             di = MessageBox.Show("请确认是否对整流模块" + ((deviceAll.Items[1].Name).ToString()) + "进行辨识", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             di = MessageBox.Show("请确认是否对整流模块" + ((deviceAll.Items[1].Name).ToString()) + "进行辨识", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             if (di == DialogResult.OK)
                             {
-                                Boolean CheckInfeedfaultreset = IdentificationActiveInfeedDriveObject(G120_0.MyDrive);
+                                Boolean CheckInfeedfaultreset = IdentificationActiveInfeedDriveObject(s120Drive.MyDrive);
                                 if (!CheckInfeedfaultreset)
                                 {
                                     MessageBox.Show("infeed test");
@@ -631,18 +623,14 @@ namespace InverterEdge
                         commondriveobject = 0;
                     }
 
-                    devicenumber = 0;
-                    foreach (DeviceItem devicenumbertamp1 in G120_0.MyDrive.DeviceItems)               //计算出设备中的以及存在的传动对象数目
-                    {
-                        devicenumber = devicenumber + 1;
-                    }
+                    devicenumber = s120Drive.MyDrive.DeviceItems.Count;               //计算出设备中的以及存在的传动对象数目
                     // Objects from index 1 + commondriveobject to DeviceItems count - 2 are
                     // visited, and the last DeviceItems entry is never visited. Example: a count
                     // of 6 with a line module visits indexes 2, 3 and 4.
                     for (int devicecount = 1 + commondriveobject; devicecount < (devicenumber - 1); devicecount++)
                     {
                         OnlineDriveObject multiDriveObject = deviceAll.Items[devicecount].GetService<Siemens.Engineering.MC.Drives.OnlineDriveObjectContainer>().OnlineDriveObjects[0];
-                        DriveParameter p107value = multiDriveObject.Parameters.Find("r107");
+                        DriveParameter r107 = multiDriveObject.Parameters.Find("r107");
                         float Moto_nom = 0;
                         float Moto_nom_cos = 0;
                         float Moto_nom_speed = 0;
@@ -651,24 +639,24 @@ namespace InverterEdge
                         float Moto_nom_vol = 0;
                         // Only drive objects whose r107 reads 11 or 12 get fault reset and
                         // identification. All visited objects still get the RAM-to-ROM copy below.
-                        if ((p107value.Value).ToString() == "11" || (p107value.Value).ToString() == "12")
+                        if ((r107.Value).ToString() == "11" || (r107.Value).ToString() == "12")
                         {
-                            if (ifflag[devicecount])
+                            if (userDefinedMotor[devicecount])
                             {
 
                                 // The rated data comes from rows 19 to 24 of the same column,
                                 // since 2 * x + 3 equals 2 * (x + 1) + 1.
-                                Moto_nom = float.Parse(myDataTable.Rows[19][2 * xpara[devicecount] + 3].ToString());
-                                Moto_nom_cos = float.Parse(myDataTable.Rows[20][2 * xpara[devicecount] + 3].ToString());
-                                Moto_nom_speed = float.Parse(myDataTable.Rows[21][2 * xpara[devicecount] + 3].ToString());
-                                Moto_nom_Freq = float.Parse(myDataTable.Rows[22][2 * xpara[devicecount] + 3].ToString());
-                                Moto_nom_current = float.Parse(myDataTable.Rows[23][2 * xpara[devicecount] + 3].ToString());
-                                Moto_nom_vol = float.Parse(myDataTable.Rows[24][2 * xpara[devicecount] + 3].ToString());
+                                Moto_nom = float.Parse(myDataTable.Rows[19][2 * userDefinedMotorModule[devicecount] + 3].ToString());
+                                Moto_nom_cos = float.Parse(myDataTable.Rows[20][2 * userDefinedMotorModule[devicecount] + 3].ToString());
+                                Moto_nom_speed = float.Parse(myDataTable.Rows[21][2 * userDefinedMotorModule[devicecount] + 3].ToString());
+                                Moto_nom_Freq = float.Parse(myDataTable.Rows[22][2 * userDefinedMotorModule[devicecount] + 3].ToString());
+                                Moto_nom_current = float.Parse(myDataTable.Rows[23][2 * userDefinedMotorModule[devicecount] + 3].ToString());
+                                Moto_nom_vol = float.Parse(myDataTable.Rows[24][2 * userDefinedMotorModule[devicecount] + 3].ToString());
 
                                 // The six values are written in argument order to p304, p305,
                                 // p307, p308, p310 and p311. Sheet rows 19 to 24 therefore land in
                                 // those parameters in that order, whatever the local names say.
-                                Boolean Usermotor_ok = OnlineUserDefinedMotorData(G120_0.IPAddress, G120_0.MyDrive, devicecount, Moto_nom, Moto_nom_cos, Moto_nom_speed, Moto_nom_Freq, Moto_nom_current, Moto_nom_vol);
+                                Boolean Usermotor_ok = OnlineUserDefinedMotorData(s120Drive.IPAddress, s120Drive.MyDrive, devicecount, Moto_nom, Moto_nom_cos, Moto_nom_speed, Moto_nom_Freq, Moto_nom_current, Moto_nom_vol);
 
                                 if (!Usermotor_ok)
                                 {
@@ -685,13 +673,13 @@ namespace InverterEdge
                             // p2104[0] is pulsed by writing this value, waiting 1 s, then writing
                             // 0. The one-second waits give the drive time to see the edge before
                             // the fault check.
-                            WriteInverterParameterBICO(G120_0.IPAddress, devicecount + 1, "2104", 0, 0x00010000);//故障复位
+                            WriteInverterParameterBICO(s120Drive.IPAddress, devicecount + 1, "2104", 0, 0x00010000);//故障复位
                             Thread.Sleep(1000);
-                            WriteInverterParameterBICO(G120_0.IPAddress, devicecount + 1, "2104", 0, 0);//故障复位
-                            Boolean CheckMotorModulefaultreset = CheckDriveObjectFault(G120_0.MyDrive, devicecount);
+                            WriteInverterParameterBICO(s120Drive.IPAddress, devicecount + 1, "2104", 0, 0);//故障复位
+                            Boolean CheckMotorModulefaultreset = CheckDriveObjectFault(s120Drive.MyDrive, devicecount);
                             if (CheckMotorModulefaultreset)   // 如果返回值为True，则判断出有故障
                             {
-                                MessageBox.Show("由于当前" + ((G120_0.MyDrive.Items[devicecount].Name).ToString()) + "的故障无法复位,程序将退出调试过程，请仔细检查故障原因并处理");
+                                MessageBox.Show("由于当前" + ((s120Drive.MyDrive.Items[devicecount].Name).ToString()) + "的故障无法复位,程序将退出调试过程，请仔细检查故障原因并处理");
 
                                 // Leaving the loop here skips RAM-to-ROM for this and every later
                                 // drive object. The device is still taken offline afterwards.
@@ -701,17 +689,17 @@ namespace InverterEdge
                             di = MessageBox.Show("请确认是否对电机模块" + ((deviceAll.Items[devicecount].Name).ToString()) + "进行电机静态辨识。如电机为西门子标准电机，建议取消静态辨识。如果" + ((deviceAll.Items[devicecount].Name).ToString()) + "包含整流单元,程序会自动启动整流单元。否则在点击确定前请先确保整流单元正常运行", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             if (di == DialogResult.OK)
                             {
-                                bool StillIdentificationexcuteOK = StillIdentificationDriveObject(G120_0.MyDrive, devicecount, CheckIfMotorModuleexsiteMark, G120_0.IPAddress);
+                                bool StillIdentificationexcuteOK = StillIdentificationDriveObject(s120Drive.MyDrive, devicecount, CheckIfMotorModuleexsiteMark, s120Drive.IPAddress);
                                 if (!StillIdentificationexcuteOK)
                                 {
                                     break;
                                 }
                             }
 
-                            CheckMotorModulefaultreset = CheckDriveObjectFault(G120_0.MyDrive, devicecount);
+                            CheckMotorModulefaultreset = CheckDriveObjectFault(s120Drive.MyDrive, devicecount);
                             if (CheckMotorModulefaultreset)   // 如果返回值为True，则判断出有故障
                             {
-                                MessageBox.Show("由于当前" + ((G120_0.MyDrive.Items[devicecount].Name).ToString()) + "的故障无法复位,程序将退出调试过程，请仔细检查故障原因并处理");
+                                MessageBox.Show("由于当前" + ((s120Drive.MyDrive.Items[devicecount].Name).ToString()) + "的故障无法复位,程序将退出调试过程，请仔细检查故障原因并处理");
                                 break;    // 跳出多个电机模块进行辨识的循环
                             }
                             
@@ -719,18 +707,18 @@ namespace InverterEdge
                             di = MessageBox.Show("请确认是否对电机模块" + ((deviceAll.Items[devicecount].Name).ToString()) + "进行电机动态辨识。如果" + ((deviceAll.Items[devicecount].Name).ToString()) + "包含整流单元,程序会自动启动整流单元。否则在点击确定前请先确保整流单元正常运行", "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             if (di == DialogResult.OK)
                             {
-                                bool RotateIdentificationexcuteOK = RotateIdentificationDriveObject(G120_0.MyDrive, devicecount, CheckIfMotorModuleexsiteMark, G120_0.driveobjectType, G120_0.IPAddress);
+                                bool RotateIdentificationexcuteOK = RotateIdentificationDriveObject(s120Drive.MyDrive, devicecount, CheckIfMotorModuleexsiteMark, s120Drive.driveobjectType, s120Drive.IPAddress);
                                 if (!RotateIdentificationexcuteOK)
                                 {
                                     break;
                                 }
                             }
                         }
-                        OnlineDriveObjectCopyRamToRom(G120_0.MyDrive, devicecount);
+                        OnlineDriveObjectCopyRamToRom(s120Drive.MyDrive, devicecount);
                     }
                     // The device goes offline even when the loop above stopped early.
-                    OfflineDriveDevice(G120_0.MyDrive);
-                    MessageBox.Show(((G120_0.MyDrive.Items[0].Items[0]).Name).ToString() + "的配置和调试已经基本完成，请手动上传项目。上传完成后再单击 确定 按钮", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    OfflineDriveDevice(s120Drive.MyDrive);
+                    MessageBox.Show(((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString() + "的配置和调试已经基本完成，请手动上传项目。上传完成后再单击 确定 按钮", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                 }
             }
 
@@ -738,14 +726,8 @@ namespace InverterEdge
             if (ifconfigflag)
             {
                 /* 检查组态表设备和项目设备总数 */
-                int alldeviceno = 0;
-                int devicenumber;
-
-                foreach (Device devicenumbertamp1 in MyProject.Devices)
-                {
-                    alldeviceno = alldeviceno + 1;
-                }
-                devicenumber = alldeviceno;//用于计数
+                int alldeviceno = MyProject.Devices.Count;
+                int devicenumber = alldeviceno;//用于计数
                 for (int devicecount = 0; devicecount < alldeviceno; devicecount++)
                 {
 
@@ -758,36 +740,36 @@ namespace InverterEdge
                     }
                     else
                     {
-                        G120_0.MyDrive = MyProject.Devices[devicecount];
+                        s120Drive.MyDrive = MyProject.Devices[devicecount];
                         if (deviceInfo[devicecount, 1] != "1")
                         {
-                            G120_0.deviceNumber = Convert.ToInt16(deviceInfo[devicecount, 1]);
-                            di = MessageBox.Show("请确定是否需要拷贝设备" + ((G120_0.MyDrive.Items[0].Items[0]).Name).ToString(), "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                            s120Drive.deviceNumber = Convert.ToInt16(deviceInfo[devicecount, 1]);
+                            di = MessageBox.Show("请确定是否需要拷贝设备" + ((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString(), "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                             if (di == DialogResult.OK)
                             {
                                 // Copies made from the master copy are assumed to be added after
                                 // the existing devices, in creation order. That is why the copies
                                 // are later read back from Devices[i + devicenumber].
-                                CopyOfDevice(G120_0.MyDrive, G120_0.deviceNumber - 1);
-                                G120_0.IPAddress = GetDriveDeviceIPAddress(G120_0.MyDrive);
-                                subnet = GetDriveDeviceSubnet(G120_0.MyDrive);
-                                G120_0.subNet = strGetDriveDeviceSubnet(G120_0.MyDrive);
-                                CreateIPAddressArray(G120_0.deviceNumber, G120_0.IPAddress);
-                                for (int i = 0; i < G120_0.deviceNumber - 1; i++)
+                                CopyOfDevice(s120Drive.MyDrive, s120Drive.deviceNumber - 1);
+                                s120Drive.IPAddress = GetDriveDeviceIPAddress(s120Drive.MyDrive);
+                                subnet = GetDriveDeviceSubnet(s120Drive.MyDrive);
+                                s120Drive.subNet = strGetDriveDeviceSubnet(s120Drive.MyDrive);
+                                CreateIPAddressArray(s120Drive.deviceNumber, s120Drive.IPAddress);
+                                for (int i = 0; i < s120Drive.deviceNumber - 1; i++)
                                 {
                                     deviceDrive[i] = MyProject.Devices[i + devicenumber];
                                     SetDriveDeviceNetworkAtrribute(deviceDrive[i], strIPAddress[i + 1], subnet);
                                 }
                                 // The offset moves on by the number of copies, so a later
                                 // template's copies are read from after these ones.
-                                devicenumber = devicenumber + G120_0.deviceNumber - 1;
-                                for (int i = 0; i < G120_0.deviceNumber - 1; i++)
+                                devicenumber = devicenumber + s120Drive.deviceNumber - 1;
+                                for (int i = 0; i < s120Drive.deviceNumber - 1; i++)
                                 {
                                     string downloadDeviceName = ((deviceDrive[i].Items[0]).Items[0]).Name.ToString();
                                     di = MessageBox.Show("请确认是否要下载设备" + downloadDeviceName, "提示", MessageBoxButtons.OKCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                                     if (di == DialogResult.OK)
                                     {
-                                        DownloadDriveDevice(deviceDrive[i], strIPAddress[i + 1], G120_0.subNet);
+                                        DownloadDriveDevice(deviceDrive[i], strIPAddress[i + 1], s120Drive.subNet);
                                     }
                                     else
                                     {
@@ -798,26 +780,22 @@ namespace InverterEdge
                         }
                         // The export and log file names come from the control unit item's name, so
                         // two devices with the same name write to the same files.
-                        FileInfo exportfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((G120_0.MyDrive.Items[0].Items[0]).Name).ToString()) + ".aml");
-                        FileInfo logfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((G120_0.MyDrive.Items[0].Items[0]).Name).ToString()) + ".log");
-                        ExportDevice(G120_0.MyDrive, exportfileinfo, logfileinfo);
+                        FileInfo exportfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString()) + ".aml");
+                        FileInfo logfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString()) + ".log");
+                        ExportDevice(s120Drive.MyDrive, exportfileinfo, logfileinfo);
                     }
                 }
             }
             /* 导出设备AML文件 */
             else
             {
-                int alldeviceno = 0;
-                foreach (Device devicenumbertamp1 in MyProject.Devices)
-                {
-                    alldeviceno = alldeviceno + 1;
-                }
+                int alldeviceno = MyProject.Devices.Count;
                 for (int devicecount = 0; devicecount < alldeviceno; devicecount++)
                 {
-                    G120_0.MyDrive = MyProject.Devices[devicecount];
-                    FileInfo exportfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((G120_0.MyDrive.Items[0].Items[0]).Name).ToString()) + ".aml");
-                    FileInfo logfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((G120_0.MyDrive.Items[0].Items[0]).Name).ToString()) + ".log");
-                    ExportDevice(G120_0.MyDrive, exportfileinfo, logfileinfo);
+                    s120Drive.MyDrive = MyProject.Devices[devicecount];
+                    FileInfo exportfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString()) + ".aml");
+                    FileInfo logfileinfo = new FileInfo(rootPath + "\\DeviceFile_" + (((s120Drive.MyDrive.Items[0].Items[0]).Name).ToString()) + ".log");
+                    ExportDevice(s120Drive.MyDrive, exportfileinfo, logfileinfo);
                 }
             }
             /* 保存项目 */
@@ -918,8 +896,7 @@ namespace InverterEdge
             IList<EngineeringAttributeInfo> attributeInfos = device.GetAttributeInfos();
             foreach (EngineeringAttributeInfo attributeInfo in attributeInfos)
             {
-                string name = attributeInfo.Name;
-                list.Add(name);
+                list.Add(attributeInfo.Name);
             }
             IList<object> attributes = device.GetAttributes(list);
             for (int i = 0; i < attributeInfos.Count; i++)
@@ -948,7 +925,6 @@ namespace InverterEdge
 
             driveobjecttypecomposition.ToList().ForEach(ce =>
             {
-                var configMode = ce.Name;
                 switch (ce.Name)
                 {
                     case "High dynamic (servo)":
@@ -984,12 +960,7 @@ namespace InverterEdge
             DriveParameterComposition driveparametercombination;
             DriveParameter driveparameter;
             bool ifMotorModuleexit = false;
-            int devicenumber = 0;
-
-            foreach (DeviceItem devicenumbertamp1 in device.DeviceItems)
-            {
-                devicenumber = devicenumber + 1;
-            }
+            int devicenumber = device.DeviceItems.Count;
             /* 读取整流单元的r107判断对象类型 */
             driveobject = device.Items[1].GetService<DriveObjectContainer>().DriveObjects[0];
             driveparametercombination = driveobject.Parameters;
@@ -1013,11 +984,11 @@ namespace InverterEdge
             {
                 driveobject = device.Items[1].GetService<DriveObjectContainer>().DriveObjects[0];
                 driveparametercombination = driveobject.Parameters;
-                DriveParameter p3410 = driveparametercombination.Find("r863");
+                DriveParameter r863 = driveparametercombination.Find("r863");
                 // The loop starts after the line module at index 2 and ends at DeviceItems count - 2.
-                for (int tempno = 2; tempno < (devicenumber - 1); tempno++)
+                for (int itemIndex = 2; itemIndex < (devicenumber - 1); itemIndex++)
                 {
-                    driveobject = device.Items[tempno].GetService<DriveObjectContainer>().DriveObjects[0];
+                    driveobject = device.Items[itemIndex].GetService<DriveObjectContainer>().DriveObjects[0];
                     driveparametercombination = driveobject.Parameters;
                     driveparameter = driveparametercombination.Find("r107");
                     if (driveparameter == null) continue;
@@ -1033,7 +1004,7 @@ namespace InverterEdge
                             // Each motor module (r107 11 or 12) gets bit 0 of the line module's
                             // r863 as its p864 source. Without a line module, p864 is set to 0
                             // instead.
-                            driveparameter.Value = p3410.Bits[0];
+                            driveparameter.Value = r863.Bits[0];
                         }
                     }
                 }
@@ -1041,9 +1012,9 @@ namespace InverterEdge
             else
             {
                 // Without a line module the motor modules start at index 1.
-                for (int tempno = 1; tempno < devicenumber - 1; tempno++)
+                for (int itemIndex = 1; itemIndex < devicenumber - 1; itemIndex++)
                 {
-                    driveobject = device.Items[tempno].GetService<DriveObjectContainer>().DriveObjects[0];
+                    driveobject = device.Items[itemIndex].GetService<DriveObjectContainer>().DriveObjects[0];
                     driveparametercombination = driveobject.Parameters;
                     driveparameter = driveparametercombination.Find("r107");
                     if (driveparameter == null) continue;
@@ -1121,9 +1092,8 @@ namespace InverterEdge
             {
                 try
                 {
-                    string connString = null;
                     //用于excel 2007 
-                    connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
+                    string connString = "Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + filePath + ";Extended Properties=Excel 12.0";
                     using (OleDbConnection conn = new OleDbConnection(connString))
                     {
                         conn.Open();
@@ -1131,8 +1101,7 @@ namespace InverterEdge
                         // otherwise. Every Rows[n] in this class is therefore sheet row n + 2.
                         // Example: Rows[0][1] is cell B2 and Rows[18][5] is cell F20.
                         string strcomm = "select * from [" + sheetName.Replace("]", "") + "$]";
-                        OleDbDataAdapter adapter = null;
-                        adapter = new OleDbDataAdapter(strcomm, conn);
+                        OleDbDataAdapter adapter = new OleDbDataAdapter(strcomm, conn);
                         ds = new DataSet();
                         adapter.Fill(ds, sheetName);
                         conn.Close();
@@ -1174,14 +1143,13 @@ namespace InverterEdge
                 DeviceItem newDeviceItem = null;
                 DeviceItemClassifications glb_myCategory = DeviceItemClassifications.HM; //指定Power_module
                 DeviceItemComposition DeviceSearch = device.DeviceItems;
-                foreach (DeviceItem myTmpitem in DeviceSearch)
+                foreach (DeviceItem deviceItem in DeviceSearch)
                 {
-                    DeviceItemClassifications regClass = myTmpitem.Classification;
-                    if (regClass == glb_myCategory)
+                    if (deviceItem.Classification == glb_myCategory)
                     {
                         try
                         {
-                            newDeviceItem = myTmpitem.PlugNew("OrderNumber:" + PMordernumber, "", 3);
+                            newDeviceItem = deviceItem.PlugNew("OrderNumber:" + PMordernumber, "", 3);
 
                         }
                         catch (Exception exception)
@@ -1460,36 +1428,36 @@ namespace InverterEdge
             // p10 = 1 first, then p3900 = 3, then p10 back to 0. The drive resets p3900 on its own
             // when it is done. Returns true when no fault is left, or when the p2104 edge cleared
             // it.
-            DriveParameter wholetest = onlinedriveobject.Parameters.Find("p10");                                                        // 进入调试之前请确保所有驱动对象停止 P10 = 1
-            wholetest.Value = 1;
+            DriveParameter p10 = onlinedriveobject.Parameters.Find("p10");                                                        // 进入调试之前请确保所有驱动对象停止 P10 = 1
+            p10.Value = 1;
             Thread.Sleep(1000);
-            DriveParameter wholetest1 = onlinedriveobject.Parameters.Find("p3900");                                                     // 执行快速调试之前请确保 P3900 = 0 ，在队列完成之后，P3900 将自动复位为 0 
-            wholetest1.Value = 3;
+            DriveParameter p3900 = onlinedriveobject.Parameters.Find("p3900");                                                     // 执行快速调试之前请确保 P3900 = 0 ，在队列完成之后，P3900 将自动复位为 0 
+            p3900.Value = 3;
             // This polls with no pause and returns only after the drive has moved p3900 away from
             // 3.
-            while (Convert.ToInt16(wholetest1.Value) == 3)
+            while (Convert.ToInt16(p3900.Value) == 3)
             {
-                wholetest1 = onlinedriveobject.Parameters.Find("p3900");
+                p3900 = onlinedriveobject.Parameters.Find("p3900");
             }
-            wholetest = onlinedriveobject.Parameters.Find("p10");
-            if (Convert.ToInt16(wholetest.Value) > 0) wholetest.Value = 0;
-            while (Convert.ToInt16(wholetest.Value) > 0)
+            p10 = onlinedriveobject.Parameters.Find("p10");
+            if (Convert.ToInt16(p10.Value) > 0) p10.Value = 0;
+            while (Convert.ToInt16(p10.Value) > 0)
             {
-                wholetest = onlinedriveobject.Parameters.Find("p10");
+                p10 = onlinedriveobject.Parameters.Find("p10");
             }
-            DriveParameter onliineparameter = onlinedriveobject.Parameters.Find("r2131");
-            if (Convert.ToUInt16(onliineparameter.Value) > 0)
+            DriveParameter faultRecognition = onlinedriveobject.Parameters.Find("r2131");
+            if (Convert.ToUInt16(faultRecognition.Value) > 0)
             {
-                DriveParameter parameter3 = onlinedriveobject.Parameters.Find("p2104[0]");
-                var fault_setting_value = parameter3.Value;
-                parameter3.Value = 0;
+                DriveParameter faultAcknowledge = onlinedriveobject.Parameters.Find("p2104[0]");
+                var savedAcknowledge = faultAcknowledge.Value;
+                faultAcknowledge.Value = 0;
                 Thread.Sleep(500);
-                parameter3.Value = 1;
+                faultAcknowledge.Value = 1;
                 Thread.Sleep(1000);
-                parameter3.Value = fault_setting_value;
+                faultAcknowledge.Value = savedAcknowledge;
                 Thread.Sleep(3000);
-                onliineparameter = onlinedriveobject.Parameters.Find("r2131");
-                if (Convert.ToUInt16(onliineparameter.Value) > 0)
+                faultRecognition = onlinedriveobject.Parameters.Find("r2131");
+                if (Convert.ToUInt16(faultRecognition.Value) > 0)
                 {
                     MessageBox.Show("无法复位当前故障！", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                     return false;
@@ -1512,24 +1480,24 @@ namespace InverterEdge
         public static bool CheckDriveObjectFault(Device device, int driveobjectno)
         {
             OnlineDriveObject onlinedriveobject = device.Items[driveobjectno].GetService<OnlineDriveObjectContainer>().OnlineDriveObjects[0];
-            DriveParameter onliineparameter = onlinedriveobject.Parameters.Find("r2131");
+            DriveParameter faultRecognition = onlinedriveobject.Parameters.Find("r2131");
 
-            if (Convert.ToUInt16(onliineparameter.Value) > 0)                                   // 如果故障数目不为零
+            if (Convert.ToUInt16(faultRecognition.Value) > 0)                                   // 如果故障数目不为零
             {
                 // The fault acknowledge needs a rising edge on p2104[0]. The old source is saved,
                 // the value is forced to 0 and then 1, and the old source is put back. The 3 s
                 // wait lets r2131 settle before it is read again.
-                DriveParameter parameter3 = onlinedriveobject.Parameters.Find("p2104[0]");      // 通过p2104上升沿复位故障
-                var fault_setting_value = parameter3.Value;
-                parameter3.Value = 0;
+                DriveParameter faultAcknowledge = onlinedriveobject.Parameters.Find("p2104[0]");      // 通过p2104上升沿复位故障
+                var savedAcknowledge = faultAcknowledge.Value;
+                faultAcknowledge.Value = 0;
                 Thread.Sleep(500);
-                parameter3.Value = 1;
+                faultAcknowledge.Value = 1;
                 Thread.Sleep(1000);
-                parameter3.Value = fault_setting_value;
+                faultAcknowledge.Value = savedAcknowledge;
                 Thread.Sleep(3000);
 
-                onliineparameter = onlinedriveobject.Parameters.Find("r2131");
-                if (Convert.ToUInt16(onliineparameter.Value) > 0)
+                faultRecognition = onlinedriveobject.Parameters.Find("r2131");
+                if (Convert.ToUInt16(faultRecognition.Value) > 0)
                 {
                     // The polarity is the reverse of CheckFaults: true means faults remain here,
                     // while CheckFaults returns false in that case.
@@ -1688,8 +1656,8 @@ namespace InverterEdge
             DriveParameterComposition driveparametercombination = onlinedriveobject.Parameters;
             // Bit 0 of p2098[0] switches the written sources in and out. It is cleared first, the
             // enables are rewired, and it is set again. A failure in between clears it again.
-            DriveParameter parity = driveparametercombination.Find("p2098[0]");                                         // 0：恢复指令，1：激活指令
-            DriveParameter parity0 = parity.Bits[0];
+            DriveParameter p2098 = driveparametercombination.Find("p2098[0]");                                         // 0：恢复指令，1：激活指令
+            DriveParameter p2098Bit0 = p2098.Bits[0];
             /* 关联p0840、p0844、p0845、p0852、p0854这5组参数 */
             try
             {
@@ -1720,12 +1688,12 @@ namespace InverterEdge
                 // The ON/OFF1 source is wired to r2094 so the command comes through the telegram.
                 // The other enables are wired to a fixed 1 below.
                 driveparameter.Value = faultvalue_onlineprovider;
-                parity0.Value = 0;
+                p2098Bit0.Value = 0;
 
-                if (parity == null)
+                if (p2098 == null)
                 { MessageBox.Show("在" + (device.Items[1].Name) + "启动时无法找到相应参数", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly); }
                 /* 激活整流单元 */
-                if (parity != null)
+                if (p2098 != null)
                 {
                     driveparameter = driveparametercombination.Find("p844[0]");
                     driveparameter.Value = 1;
@@ -1735,13 +1703,13 @@ namespace InverterEdge
                     driveparameter.Value = 1;
                     driveparameter = driveparametercombination.Find("p854[0]");
                     driveparameter.Value = 1;
-                    parity0.Value = 1;
+                    p2098Bit0.Value = 1;
                 }
             }
             catch (System.Exception exception)
             {
                 MessageBox.Show("程序启动" + (device.Items[1].Name) + "时报错的原因：" + exception.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                parity0.Value = 0;
+                p2098Bit0.Value = 0;
             }
             return parameterArray;
         }
@@ -1758,8 +1726,8 @@ namespace InverterEdge
             object[] parameterArray = new object[7];
             DriveParameterComposition driveparametercombination = onlinedriveobject.Parameters;
 
-            DriveParameter parity = driveparametercombination.Find("p2098[0]");                                         // 0：恢复指令，1：激活指令
-            DriveParameter parity0 = parity.Bits[0];
+            DriveParameter p2098 = driveparametercombination.Find("p2098[0]");                                         // 0：恢复指令，1：激活指令
+            DriveParameter p2098Bit0 = p2098.Bits[0];
 
             try
             {
@@ -1794,13 +1762,13 @@ namespace InverterEdge
                 /* 直接通过BICO方式读写PZD */
                 driveparameter = driveparametercombination.Find("p840[0]");
                 driveparameter.Value = faultvalue_onlineprovider;
-                parity0.Value = 0;
-                if (parity == null)
+                p2098Bit0.Value = 0;
+                if (p2098 == null)
                 {
                     MessageBox.Show("程序在启动" + (device.Items[driveobject].Name) + "时无法改写相应的参数", "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                 }
                 /* 激活辨识功能 */
-                if (parity != null)
+                if (p2098 != null)
                 {
                     driveparameter = driveparametercombination.Find("p844[0]");
                     driveparameter.Value = 1;
@@ -1814,13 +1782,13 @@ namespace InverterEdge
                     driveparameter.Value = 1;
                     driveparameter = driveparametercombination.Find("p848[0]");
                     driveparameter.Value = 1;
-                    parity0.Value = 1;
+                    p2098Bit0.Value = 1;
                 }
             }
             catch (System.Exception exception)
             {
                 MessageBox.Show("程序在启动" + (device.Items[1].Name) + "时报错的原因：" + exception.Message, "提示", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                parity0.Value = 0;
+                p2098Bit0.Value = 0;
             }
             return parameterArray;
         }
@@ -1837,11 +1805,11 @@ namespace InverterEdge
             try
             {
                 DriveParameter driveparameter = driveparameterco.Find("r2");
-                DriveParameter parity = driveparameterco.Find("p2098[0]");                                      // 0：恢复指令，1：激活指令
-                DriveParameter parity0 = parity.Bits[0];
+                DriveParameter p2098 = driveparameterco.Find("p2098[0]");                                      // 0：恢复指令，1：激活指令
+                DriveParameter p2098Bit0 = p2098.Bits[0];
                 // Bit 0 of p2098[0] is cleared before the old sources go back, so the forced
                 // enables drop first.
-                parity0.Value = 0;
+                p2098Bit0.Value = 0;
                 driveparameter = driveparameterco.Find("p840[0]");
                 driveparameter.Value = parameterArray[0];
                 driveparameter = driveparameterco.Find("p844[0]");
@@ -1872,11 +1840,11 @@ namespace InverterEdge
 
             try
             {
-                DriveParameter parity = driveparameterco.Find("p2098[0]");                                      // 0：恢复指令，1：激活指令
-                DriveParameter parity0 = parity.Bits[0];
+                DriveParameter p2098 = driveparameterco.Find("p2098[0]");                                      // 0：恢复指令，1：激活指令
+                DriveParameter p2098Bit0 = p2098.Bits[0];
                 // Bit 0 of p2098[0] is cleared before any source is restored. The r2 read and 1 s
                 // pause come before the writes.
-                parity0.Value = 0;
+                p2098Bit0.Value = 0;
 
                 DriveParameter driveparameter = driveparameterco.Find("r2");                                    // 检测模块是否处于优化模式或者更新状态
                 int driveobjectstate = 0;
@@ -2214,19 +2182,19 @@ namespace InverterEdge
                 /* 顺序创建IP地址 */
                 point = 0;
                 length = strIPAddress[0].Length;
-                string ipaddresstemp = "";
+                string lastNumber = "";
                 string strIPAddressbody = "";
                 for (int j = 0; j < length; j++)
                 {
                     if (strIPAddress[0].Substring(j, 1) == ".") { point++; }
                     if (point == 3)
                     {
-                        ipaddresstemp = strIPAddress[0].Substring(j + 1, length - j - 1);
+                        lastNumber = strIPAddress[0].Substring(j + 1, length - j - 1);
                         strIPAddressbody = strIPAddress[0].Substring(0, j + 1);
                         break;
                     }
                 }
-                iPaddress = Convert.ToInt16(ipaddresstemp);
+                iPaddress = Convert.ToInt16(lastNumber);
                 iPaddress = iPaddress + i;
                 strIPAddress[i] = strIPAddressbody + Convert.ToString(iPaddress);
             }
@@ -2989,7 +2957,7 @@ namespace InverterEdge
             // Each call opens its own connection at rack 0, slot 0 and closes it again. One
             // parameter access means one full connect and disconnect.
             comresult = S7Driveclient.ConnectTo(deviceIpAddress, 0, 0);
-            if (comresult != 0)
+            if (comresult != Sharp7.S7Consts.errOK)
             {
                 MessageBox.Show("没有连接到设备");
                 return false;
@@ -2999,22 +2967,21 @@ namespace InverterEdge
                 //* 创建多变量处理对象
                 S7MultiVar S7ItemVar = new S7MultiVar(S7Driveclient);
                 //* 创建写PLC缓冲变量
-                byte[] aa = new byte[4];
-                S7.SetRealAt(aa, 0, parametervalue);
+                byte[] buffer = new byte[4];
+                S7.SetRealAt(buffer, 0, parametervalue);
                 int paranumber = Convert.ToInt32(parameternumber);
                 // The drive is reached as if it were an S7 data block. The DB number is the
                 // parameter number, and the start byte is driveobjectno * 1024 + paraindex.
                 // Example: p1960[0] with driveobjectno 3 gives DB 1960, byte 3072, 4 bytes.
-                S7ItemVar.Add(Sharp7.S7Consts.S7AreaDB, Sharp7.S7Consts.S7WLByte, paranumber, driveobjectno * 1024 + paraindex, 4, ref aa);
+                S7ItemVar.Add(Sharp7.S7Consts.S7AreaDB, Sharp7.S7Consts.S7WLByte, paranumber, driveobjectno * 1024 + paraindex, 4, ref buffer);
                 /* 写PLC数据 */
                 comresult = S7ItemVar.Write();
-                var a = S7Driveclient.ErrorText(S7ItemVar.Results[0]);
                 // Only the item result decides success. The disconnect result only adds a message.
-                if (S7ItemVar.Results[0] == 0) { ifsuccess = true; }
+                if (S7ItemVar.Results[0] == Sharp7.S7Consts.errOK) { ifsuccess = true; }
                 else { ifsuccess = false; }
                 /* 断开设备连接 */
                 comresult = S7Driveclient.Disconnect();
-                if (comresult != 0)
+                if (comresult != Sharp7.S7Consts.errOK)
                 {
                     MessageBox.Show("无法断开设备");
                 }
@@ -3038,7 +3005,7 @@ namespace InverterEdge
             /* 建立Profinet建立标签通信对象 */
             S7Client S7Driveclient = new S7Client();
             comresult = S7Driveclient.ConnectTo(deviceIpAddress, 0, 0);
-            if (comresult != 0)
+            if (comresult != Sharp7.S7Consts.errOK)
             {
                 MessageBox.Show("没有连接到设备");
                 return false;
@@ -3048,20 +3015,19 @@ namespace InverterEdge
                 /* 创建多变量处理对象 */
                 S7MultiVar S7ItemVar = new S7MultiVar(S7Driveclient);
                 /* 创建写PLC缓冲变量 */
-                byte[] aa = new byte[2];
-                S7.SetIntAt(aa, 0, parametervalue);
+                byte[] buffer = new byte[2];
+                S7.SetIntAt(buffer, 0, parametervalue);
                 int paranumber = Convert.ToInt32(parameternumber);
                 // Same addressing as the float write, but only 2 bytes are written. Example:
                 // p1910[0] for drive object 2 becomes DB 1910, byte 2048, 2 bytes.
-                S7ItemVar.Add(Sharp7.S7Consts.S7AreaDB, Sharp7.S7Consts.S7WLByte, paranumber, driveobjectno * 1024 + paraindex, 2, ref aa);
+                S7ItemVar.Add(Sharp7.S7Consts.S7AreaDB, Sharp7.S7Consts.S7WLByte, paranumber, driveobjectno * 1024 + paraindex, 2, ref buffer);
                 /* 写PLC数据 */
                 comresult = S7ItemVar.Write();
-                var a = S7Driveclient.ErrorText(S7ItemVar.Results[0]);
-                if (S7ItemVar.Results[0] == 0) { ifsuccess = true; }
+                if (S7ItemVar.Results[0] == Sharp7.S7Consts.errOK) { ifsuccess = true; }
                 else { ifsuccess = false; }
                 /* 断开设备连接 */
                 comresult = S7Driveclient.Disconnect();
-                if (comresult != 0)
+                if (comresult != Sharp7.S7Consts.errOK)
                 {
                     MessageBox.Show("无法断开设备");
                 }
@@ -3086,7 +3052,7 @@ namespace InverterEdge
             /* 建立Profinet建立标签通信对象 */
             S7Client S7Driveclient = new S7Client();
             comresult = S7Driveclient.ConnectTo(deviceIpAddress, 0, 0);
-            if (comresult != 0)
+            if (comresult != Sharp7.S7Consts.errOK)
             {
                 MessageBox.Show("没有连接到设备");
                 return false;
@@ -3096,20 +3062,19 @@ namespace InverterEdge
                 //* 创建多变量处理对象
                 S7MultiVar S7ItemVar = new S7MultiVar(S7Driveclient);
                 //* 创建写PLC缓冲变量
-                byte[] aa = new byte[4];
-                S7.SetDWordAt(aa, 0, parametervalue);
+                byte[] buffer = new byte[4];
+                S7.SetDWordAt(buffer, 0, parametervalue);
                 int paranumber = Convert.ToInt32(parameternumber);
                 // Same addressing with a 4-byte double word. The value is written as a raw double
                 // word, so the caller must pass the already-encoded BICO value.
-                S7ItemVar.Add(Sharp7.S7Consts.S7AreaDB, Sharp7.S7Consts.S7WLByte, paranumber, driveobjectno * 1024 + paraindex, 4, ref aa);
+                S7ItemVar.Add(Sharp7.S7Consts.S7AreaDB, Sharp7.S7Consts.S7WLByte, paranumber, driveobjectno * 1024 + paraindex, 4, ref buffer);
                 /* 写PLC数据 */
                 comresult = S7ItemVar.Write();
-                var a = S7Driveclient.ErrorText(S7ItemVar.Results[0]);
-                if (S7ItemVar.Results[0] == 0) { ifsuccess = true; }
+                if (S7ItemVar.Results[0] == Sharp7.S7Consts.errOK) { ifsuccess = true; }
                 else { ifsuccess = false; }
                 /* 断开设备连接 */
                 comresult = S7Driveclient.Disconnect();
-                if (comresult != 0)
+                if (comresult != Sharp7.S7Consts.errOK)
                 {
                     MessageBox.Show("无法断开设备");
                 }
@@ -3136,7 +3101,7 @@ namespace InverterEdge
             /* 建立Profinet建立标签通信对象 */
             S7Client S7Driveclient = new S7Client();
             comresult = S7Driveclient.ConnectTo(deviceIpAddress, 0, 0);
-            if (comresult != 0)
+            if (comresult != Sharp7.S7Consts.errOK)
             {
                 MessageBox.Show("没有连接到设备");
                 return false;
@@ -3153,8 +3118,7 @@ namespace InverterEdge
                 S7ItemVar.Add(Sharp7.S7Consts.S7AreaDB, Sharp7.S7Consts.S7WLByte, paranumber, driveobjectno * 1024 + paraindex, 4, ref parameterdata);
                 /* 读取PLC数据 */
                 comresult = S7ItemVar.Read();
-                var a = S7Driveclient.ErrorText(S7ItemVar.Results[0]);
-                if (S7ItemVar.Results[0] == 0)
+                if (S7ItemVar.Results[0] == Sharp7.S7Consts.errOK)
                 {
                     /* 读取PLC数据 */
                     ReadValue2 = (S7.GetDIntAt(parameterdata, 0)).ToString();
@@ -3166,7 +3130,7 @@ namespace InverterEdge
                 }
                 /* 断开设备连接 */
                 comresult = S7Driveclient.Disconnect();
-                if (comresult != 0)
+                if (comresult != Sharp7.S7Consts.errOK)
                 {
                     MessageBox.Show("无法断开设备");
                 }
