@@ -8,16 +8,18 @@ dotnet build stubs/S7Drive -nologo -v q
 bash stubs/SerialDrive/build.sh
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net472/xunit.console.exe)
 # Mono's WinForms is not thread-safe and the flows show message boxes from the worker thread, so
-# now and then Mono itself aborts (in libX11) or hangs, with no summary. Then the stand-ins that run
-# left are stopped and the whole run is made again on a fresh layout, up to three times.
+# now and then Mono itself aborts (in libX11), hangs or breaks its GDI+ state and with it the main
+# window. So each run is cut off after 400 s (a whole run takes under two minutes), and a run that
+# does not end with every test passed is made again on a fresh layout, after stopping the stand-ins
+# it left, up to three times. Each try prints its own summary; the last one is counted.
 for try in 1 2 3; do
     rm -rf out/test
     bash layout.sh out/test
     ( cd out/test/app
       INVERTEREDGE_APP=$PWD LD_PRELOAD=$PWD/../../../stubs/SerialDrive/ptyshim.so xvfb-run -a -s "-screen 0 1280x800x24" \
-          timeout -k 10 900 mono "$runner" ../../../tests/InverterEdge.Tests/bin/Debug/net48/InverterEdge.Tests.dll -parallel none -noshadow | tee ../xunit.log )
-    grep -q 'TEST EXECUTION SUMMARY' out/test/xunit.log && break
-    echo "No summary: Mono aborted or hung (try $try of 3)"
+          timeout -k 10 400 mono "$runner" ../../../tests/InverterEdge.Tests/bin/Debug/net48/InverterEdge.Tests.dll -parallel none -noshadow | tee ../xunit.log )
+    grep -q 'Errors: 0, Failed: 0,' out/test/xunit.log && break
+    echo "Try $try of 3 did not end cleanly"
     for p in S7Drive/bin/Debug/net48/S7Drive.exe SerialDrive/bin/Debug/net48/SerialDrive.exe 'socat pty'; do pkill -f "$p" || true; done
     sleep 1
 done
