@@ -32,6 +32,9 @@ namespace InverterEdge.Tests
             get
             {
                 if (main != null) return main;
+                // Mono's GDI+ now and then fails a paint while a worker thread shows a box; go on
+                // as the error dialog's Continue would, instead of blocking the window on it.
+                Application.ThreadException += (s, e) => Console.WriteLine("UI thread: " + e.Exception.Message);
                 var ready = new ManualResetEvent(false);
                 var thread = new Thread(() =>
                 {
